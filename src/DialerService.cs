@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using PELDEBEX.Client.Config;
+using PELDEBEX.Client.Framework.Phone.LineManager.EventArgs;
+using PELDEBEX.Client.Global;
+
+namespace PELDEBEX.Client.Phone.Dialer;
+
+/// <summary>
+/// Keeps at most one dialer form and one extension form alive. Each field is cleared when its form
+/// closes, so the next request creates a fresh form.
+/// </summary>
+public class DialerService : IDialerService
+{
+    private FrmDialer _frmDialer;
+
+    private FrmExtension _frmExtension;
+
+    public DialerService(ISoftPhoneCallingService softPhoneCallingService)
+    {
+        softPhoneCallingService.CallingInfosChangedEvent += OnCallingStatusChanged;
+    }
+
+    public void ShowFrmDialer(DialerLoadArgs args)
+    {
+        if (_frmDialer == null)
+        {
+            _frmDialer = new FrmDialer();
+            _frmDialer.FormClosing += frmDialer_FormClosing;
+        }
+
+        // A form created off the UI thread has no handle yet, so InvokeRequired stays false and
+        // the load runs on the calling thread.
+        if (_frmDialer.InvokeRequired)
+        {
+            _frmDialer.Invoke((Action<DialerLoadArgs>)LoadDialerFormAction, args);
+        }
+        else
+        {
+            LoadDialerFormAction(args);
+        }
+    }
+
+    /// <summary>
+    /// The form's state is captured before the UI-thread load, so the loader can tell whether the
+    /// dialer was already open and how it was shown.
+    /// </summary>
+    public void ShowFrmDialer(PhoneNumberLoadArgs args, bool closeWhenNoPhone)
+    {
+        DialerStatus dialerStatus = new();
+        if (_frmDialer == null)
+        {
+            _frmDialer = new FrmDialer();
+            _frmDialer.FormClosing += frmDialer_FormClosing;
+
+            dialerStatus.IsDialerFormOpen = false;
+        }
+        else
+        {
+            dialerStatus.IsDialerFormOpen = true;
+            dialerStatus.DialerWindowState = _frmDialer.WindowState;
+        }
+
+        // Marshals through the main form, so this overload is safe to call from phone or
+        // background threads.
+        Global.Global.FrmMain.Invoke((Action<PhoneNumberLoadArgs, bool, DialerStatus>)LoadDialerFormAction, args, closeWhenNoPhone, dialerStatus);
+    }
+
+    public void ShowFrmExtensions()
+    {
+        Global.Global.FrmMain.Invoke(new Action(OpenFrmExtension));
+    }
+
+    private void frmExtension_Closed(object sender, EventArgs e)
+    {
+        _frmExtension = null;
+    }
+
+    private void OnCallingStatusChanged(IList<CallInfo> callInfos)
+    {
+        // Any non-empty change in the calling list brings the dialer up, not only a new call. The
+        // form is then marked to close on hangup.
+        if (SoftPhoneConfig.InstanceOf().ShowPhoneDialerWhenIncoming && callInfos.Count > 0)
+        {
+            ShowFrmDialer((PhoneNumberLoadArgs)null, true);
+        }
+    }
+
+    private void LoadDialerFormAction(DialerLoadArgs args)
+    {
+        _frmDialer.ResetTimer();
+        if (args != null)
+        {
+            _frmDialer.LoadAddressBook(args);
+        }
+
+        _frmDialer.Show();
+
+        if (_frmDialer.WindowState == FormWindowState.Minimized)
+        {
+            _frmDialer.WindowState = FormWindowState.Normal;
+        }
+
+        _frmDialer.BringToFront();
+        _frmDialer.CloseWhenHangup = true;
+    }
+
+    private void LoadDialerFormAction(PhoneNumberLoadArgs args, bool closeWhenNoPhone, DialerStatus dialerStatus)
+    {
+        // The form is shown before the number is loaded. A minimized dialer is restored so an
+        // incoming call is visible.
+        _frmDialer.Show();
+
+        if (args != null)
+        {
+            _frmDialer.ResetTimer();
+        }
+
+        if (_frmDialer.WindowState == FormWindowState.Minimized)
+        {
+            _frmDialer.WindowState = FormWindowState.Normal;
+        }
+
+        _frmDialer.BringToFront();
+
+        // 将这个号码加载到拨号盘界面
+        if (null != args)
+        {
+            _frmDialer.LoadPhoneNumber(args);
+        }
+
+        _frmDialer.CloseWhenHangup = closeWhenNoPhone;
+    }
+
+    private void frmDialer_FormClosing(object sender, FormClosingEventArgs e)
+    {
+        _frmDialer = null;
+    }
+
+    /// <summary>
+    /// Runs on the UI thread via ShowFrmExtensions. An existing window is only restored, never
+    /// recreated.
+    /// </summary>
+    private void OpenFrmExtension()
+    {
+        if (_frmExtension != null)
+        {
+            if (_frmExtension.WindowState == FormWindowState.Minimized)
+            {
+                _frmExtension.WindowState = FormWindowState.Normal;
+            }
+        }
+        else
+        {
+            var frmExtension = new FrmExtension();
+            frmExtension.Closed += frmExtension_Closed;
+            frmExtension.Show(Global.Global.FrmMain);
+            _frmExtension = frmExtension;
+        }
+    }
+}
