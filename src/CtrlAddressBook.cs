@@ -13,6 +13,7 @@ using PELDEBEX.Library.ClientLibrary;
 using PELDEBEX.Library.FormLibrary;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.Property;
+using PhoneNumber = PELDEBEX.ServerCluster.Property.PhoneNumber;
 using PELDEBEX.Utils.Common;
 
 namespace PELDEBEX.Client.Phone.Dialer;

@@ -81,7 +81,7 @@ public class DialerService : IDialerService
     {
         // Any non-empty change in the calling list brings the dialer up, not only a new call. The
         // form is then marked to close on hangup.
-        if (SoftPhoneConfig.InstanceOf().ShowPhoneDialerWhenIncoming && callInfos.Count > 0)
+        if (PELDEBEX.Client.Config.SoftPhoneConfig.InstanceOf().ShowPhoneDialerWhenIncoming && callInfos.Count > 0)
         {
             ShowFrmDialer((PhoneNumberLoadArgs)null, true);
         }

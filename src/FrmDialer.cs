@@ -59,7 +59,7 @@ namespace PELDEBEX.Client.Phone.Dialer
             SuspendLayout();
             // Zero in the config means no idle timer at all; every later timer use checks for
             // null.
-            int timerInterval = SoftPhoneConfig.InstanceOf().PhoneDialerDisplayTimeInSeconds;
+            int timerInterval = PELDEBEX.Client.Config.SoftPhoneConfig.InstanceOf().PhoneDialerDisplayTimeInSeconds;
             try
             {
                 if (timerInterval != 0)

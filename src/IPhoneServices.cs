@@ -86,6 +86,10 @@ namespace PELDEBEX.Client.Phone.Dialer
         void AddCallInfo(CallInfo callInfo);
     }
 
+    public interface ISoftPhoneNotificationService
+    {
+    }
+
     public interface ISoftPhoneConfigService
     {
         Task<SoftPhoneConfig> GetSoftPhoneConfig();

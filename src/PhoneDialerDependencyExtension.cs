@@ -1,4 +1,3 @@
-using PELDEBEX.Client.Phone.Dialer.Interface;
 using Autofac;
 
 namespace PELDEBEX.Client.Phone.Dialer;

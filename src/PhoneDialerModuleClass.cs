@@ -12,9 +12,7 @@ using PELDEBEX.Utils.Json;
 using PELDEBEX.Client.Framework.Phone.LineManager.EventArgs;
 using PELDEBEX.Library.FormLibrary;
 using PELDEBEX.Client.Framework.Attributes;
-using PELDEBEX.Client.Phone.Dialer.Forms;
 using PELDEBEX.Client.Icon;
-using PELDEBEX.Client.ICON.Phone.Dialer.Forms;
 
 
 namespace PELDEBEX.Client.Phone.Dialer

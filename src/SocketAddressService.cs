@@ -10,7 +10,7 @@ namespace PELDEBEX.Client.Phone.Dialer
             await Task.CompletedTask;
 
             // The address is fixed to the local server on port 3031.
-            var ip = "localhost:3031";
+            var ip = "http://localhost:3031";
             return ip;
         }
     }

@@ -35,7 +35,7 @@ namespace PELDEBEX.Client.Phone.Dialer
                 SoftPhoneMethodService = this,
             };
             // events will be triggered on connection status changed
-            socketWrapper.SocketStatusEvent += (status) => softPhone.TriggerSoftPhoneConnectionStatusChanged(status == SocketStatus.Connect ? SoftPhoneConnectionStatus.Connected : SoftPhoneConnectionStatus.Unknown);
+            socketWrapper.SocketStatusEvent += (status) => softPhone.TriggerSoftPhoneConnectionStatusChanged(status == SocketStatus.Connect ? SoftPhoneConnectionStatus.Connect : SoftPhoneConnectionStatus.Close);
             try
             {
                 softPhone.SocketWrapper.Socket.On(SocketServiceMessages.Phone_CallStatus, (data) =>
@@ -131,7 +131,7 @@ namespace PELDEBEX.Client.Phone.Dialer
                 });
                 // Reports the state the socket is in after the handlers are attached, since a
                 // Connect status raised before the subscription above would not reach the phone.
-                var args = softPhone.SocketWrapper.Socket.Io().ReadyState == Manager.ReadyStateEnum.OPEN ? SoftPhoneConnectionStatus.Connected : SoftPhoneConnectionStatus.Unknown;
+                var args = softPhone.SocketWrapper.Socket.Io().ReadyState == Manager.ReadyStateEnum.OPEN ? SoftPhoneConnectionStatus.Connect : SoftPhoneConnectionStatus.Close;
                 softPhone.TriggerSoftPhoneConnectionStatusChanged(args);
                 return softPhone;
             }

@@ -43,7 +43,7 @@ namespace PELDEBEX.Client.Phone.Dialer
         {
             if (e.IsStart
                 && e.IsIncoming
-                && SoftPhoneConfig.InstanceOf().ShowTaskBarNotificationWhenIncoming)
+                && PELDEBEX.Client.Config.SoftPhoneConfig.InstanceOf().ShowTaskBarNotificationWhenIncoming)
             {
                 EntityInfo entityInfo = null;
                 // A number-less call skips the lookup, since FindCallerEntity would have nothing

@@ -1,5 +1,3 @@
-using PELDEBEX.Client.Phone.Interface.SoftPhone;
-using PELDEBEX.Client.Phone.Interface.SoftPhone.Id;
 using CommonLock = PELDEBEX.Utils.Common.TimedLock;
 
 namespace PELDEBEX.Client.Phone.Dialer
@@ -60,7 +58,7 @@ namespace PELDEBEX.Client.Phone.Dialer
                 // and null is returned.
                 _softPhones.TryGetValue(softPhoneId, out var softPhone);
                 _ = _softPhones.Remove(softPhoneId);
-                _ = softPhone?.TriggerSoftPhoneDispose();
+                softPhone?.TriggerSoftPhoneDispose();
                 return softPhone?.SoftPhone;
             }
         }

@@ -1,8 +1,5 @@
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Phone.LineManager.EventArgs;
-using PELDEBEX.Client.Phone.Interface.SoftPhone;
-using PELDEBEX.Client.Phone.Interface.SoftPhone.Config;
-using PELDEBEX.Client.Phone.Interface.SoftPhone.Id;
 
 namespace PELDEBEX.Client.Phone.Dialer
 {
@@ -83,13 +80,13 @@ namespace PELDEBEX.Client.Phone.Dialer
             return softPhoneWrapper;
         }
 
-        private void OnSoftPhoneConnectionStatusChanged(Interface.SoftPhone.SoftPhoneConnectionStatus softPhoneConnectionStatus)
+        private void OnSoftPhoneConnectionStatusChanged(SoftPhoneConnectionStatus softPhoneConnectionStatus)
         {
             // Blocks on the config task, because the event handler is synchronous.
             var config = _softPhoneConfigService.GetSoftPhoneConfig().Result;
             var userName = config?.UserName;
 
-            if (softPhoneConnectionStatus == Interface.SoftPhone.SoftPhoneConnectionStatus.Connect)
+            if (softPhoneConnectionStatus == SoftPhoneConnectionStatus.Connect)
             {
                 // The first argument is false when settings are missing, and userName is then
                 // null.

@@ -1,4 +1,3 @@
-using PELDEBEX.Client.Phone.Interface.SoftPhone;
 
 namespace PELDEBEX.Client.Phone.Dialer
 {

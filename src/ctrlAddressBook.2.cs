@@ -9,6 +9,7 @@ using PELDEBEX.Library.ClientLibrary;
 using PELDEBEX.Client.Language;
 using PELDEBEX.ServerCluster.Common;
 using PELDEBEX.ServerCluster.Property;
+using PhoneNumber = PELDEBEX.ServerCluster.Property.PhoneNumber;
 using log4net;
 using PELDEBEX.Library.FormLibrary;
 using PELDEBEX.Client.Framework.Main.BusinessPanel.EventArgs;

@@ -8,8 +8,6 @@ using PELDEBEX.Client.Phone.DeviceState;
 using PELDEBEX.Client.Phone.DeviceState.Enum;
 using PELDEBEX.Client.Phone.DeviceState.EventArgs;
 using PELDEBEX.Client.Phone.Dialer.Enum;
-using PELDEBEX.Client.Phone.Dialer.Layout;
-using PELDEBEX.Client.Phone.Dialer.Utility;
 using PELDEBEX.Client.Property.Item;
 using PELDEBEX.Client.Property.Listener;
 using PELDEBEX.Client.Property.Service;

@@ -58,7 +58,7 @@ namespace PELDEBEX.Client.Phone.Dialer.Panels
         {
             this.softPhoneExtensionStatusInfoBindingSource.DataSource = typeof(SoftPhoneExtensionStatusInfo);
             this.grdStatuses.DataSource = this.softPhoneExtensionStatusInfoBindingSource;
-            this.clmAvailable.FieldName = "Selected";
+            this.clmAvailable.FieldName = nameof(SoftPhoneExtensionStatusInfo.ExtensionName);
             this.clmName.FieldName = nameof(SoftPhoneExtensionStatusInfo.Extension);
         }
 
