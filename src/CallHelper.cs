@@ -9,11 +9,11 @@ namespace PELDEBEX.Client.Phone.Dialer
 	/// </summary>
 	public class CallHelper
 	{
-		public CallInfo CallInfo;
+		public DeviceState.CallInfo CallInfo;
 		public PanelControl Panel;
 		public ctrlCallDisplay CallDisplay;
 
-		public CallHelper(PanelControl panel, CallInfo callInfo, ctrlCallDisplay callDisplay)
+		public CallHelper(PanelControl panel, DeviceState.CallInfo callInfo, ctrlCallDisplay callDisplay)
 		{
 			this.Panel = panel;
 			this.CallInfo = callInfo;

@@ -55,30 +55,28 @@ namespace PELDEBEX.Client.Phone.Dialer
 
                 string title;
                 string content;
-                // Title and body below use language keys with caller details appended; e.g. name
-                // "Ann", number "100" and no match give the title "Ann: 100: " followed by the
-                // UnknownNumber key.
+                // Title and body join the caller details with the language texts of these keys.
                 if (e.CallerName == null && e.CallerNumber == null)
                 {
-                    title = "Phone.TaskbarNotification.IncomingTitle_Unknown";
-                    content = "Phone.TaskbarNotification.IncomingBody_Unknown";
+                    title = LanguageService.GetString("Phone.TaskbarNotification.IncomingTitle_Unknown");
+                    content = LanguageService.GetString("Phone.TaskbarNotification.IncomingBody_Unknown");
                 }
                 else if (entityInfo == null)
                 {
                     title = (e.CallerName == null ? "" : (e.CallerName + ": ")) +
                             (e.CallerNumber == null ? "" : (e.CallerNumber + ": ")) +
-                            "Phone.TaskbarNotification.IncomingTitle_UnknownNumber";
-                    content = "Phone.TaskbarNotification.IncomingBody_UnknownNumber1" +
+                            LanguageService.GetString("Phone.TaskbarNotification.IncomingTitle_UnknownNumber");
+                    content = LanguageService.GetString("Phone.TaskbarNotification.IncomingBody_UnknownNumber1") +
                               e.CallerNumber +
-                              "Phone.TaskbarNotification.IncomingBody_UnknownNumber2";
+                              LanguageService.GetString("Phone.TaskbarNotification.IncomingBody_UnknownNumber2");
                 }
                 else
                 {
                     title = entityInfo.EntityName + ": ";
-                    content = "Phone.TaskbarNotification.IncomingTitle" +
+                    content = LanguageService.GetString("Phone.TaskbarNotification.IncomingTitle") +
                               (e.CallerName == null ? "" : (e.CallerName + ": ")) +
                               (e.CallerNumber == null ? "" : (e.CallerNumber + ": ")) +
-                              "Phone.TaskbarNotification.IncomingCall";
+                              LanguageService.GetString("Phone.TaskbarNotification.IncomingCall");
                 }
 
                 IEntityItem entityItem = null;

@@ -76,7 +76,7 @@ namespace PELDEBEX.Client.Phone.Dialer
             this.BorderStyle = ifSelected ? BorderStyle.FixedSingle : BorderStyle.None;
         }
 
-        public void UpdateCall(CallInfo callInfo)
+        public void UpdateCall(DeviceState.CallInfo callInfo)
         {
             // The duration label is hidden whenever there was no previous call or the call id
             // differs from the one shown. For the same call id it keeps its current visibility, so
@@ -449,7 +449,7 @@ namespace PELDEBEX.Client.Phone.Dialer
         private System.Windows.Forms.Label m_lblCallName;
         private System.Windows.Forms.Label m_lblCallNumber;
         private System.Windows.Forms.Label m_lblCallEntityHelp;
-        private CallInfo m_callInfo;
+        private DeviceState.CallInfo m_callInfo;
         private System.Windows.Forms.LinkLabel m_lnkCompany;
         private System.Windows.Forms.FlowLayoutPanel m_pnlMatch;
         private System.Windows.Forms.Label m_lblAt;

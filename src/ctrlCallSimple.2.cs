@@ -28,7 +28,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 		private System.Windows.Forms.Label m_lblName;
 		private System.Windows.Forms.PictureBox m_picIcon;
 
-		private CallInfo				m_callInfo = null;
+		private DeviceState.CallInfo				m_callInfo = null;
 
 		/// <summary>
 		/// Required designer variable.
@@ -76,7 +76,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 		/// Only one of the name label and the name link is visible at a time. The link is used only
 		/// when the caller is not blocked, has a number and resolves to a named entity.
 		/// </summary>
-		private void setCallerString(Caller caller)
+		private void setCallerString(DeviceState.Caller caller)
 		{
 			if (caller == null)
 			{
@@ -131,7 +131,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 		/// For incoming calls the control shows the caller and the offer time. For outgoing calls
 		/// it shows the dialled party and the start time.
 		/// </summary>
-		public void updateCall(CallInfo callInfo)
+		public void updateCall(DeviceState.CallInfo callInfo)
 		{
 			m_callInfo = callInfo;
 

@@ -312,13 +312,13 @@ namespace PELDEBEX.Client.Phone.Dialer
 			// add all calls
 			foreach(LineInfo line in m_lines)
 			{
-				CallInfo[] calls = line.getCalls();
-				foreach(CallInfo call in calls)
+				DeviceState.CallInfo[] calls = line.getCalls();
+				foreach(DeviceState.CallInfo call in calls)
 					AddCall(call.CallId, call);
 			}
 		}
 
-		private void AddCall(int callId, CallInfo callInfo)
+		private void AddCall(int callId, DeviceState.CallInfo callInfo)
 		{
 			// Duplicate call ids are ignored, so a repeated add event does not create a second
 			// panel.
@@ -359,7 +359,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 			UpdateStatus();
 		}
 
-		private void UpdateCall(int callId, CallInfo callInfo)
+		private void UpdateCall(int callId, DeviceState.CallInfo callInfo)
 		{
 			CallHelper callHelper = FindCall(callId);
 			if(callHelper == null) return;
@@ -449,7 +449,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 					return;
 				}
 
-				CallInfo callInfo = SelectedCall == null ? null : SelectedCall.CallInfo;
+				DeviceState.CallInfo callInfo = SelectedCall == null ? null : SelectedCall.CallInfo;
 
 				if(callInfo == null)
 				{
@@ -1352,7 +1352,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 		#region Call Events
 
 		private PELDEBEX.Client.Phone.DeviceState.CallStateEventHandler m_onStateCallAdded;
-		private void m_device_OnStateCallAdded(object sender, int addressId, int callId, CallInfo callInfo)
+		private void m_device_OnStateCallAdded(object sender, int addressId, int callId, DeviceState.CallInfo callInfo)
 		{
 			// Device events can arrive on a non-UI thread; they are queued to the UI thread with
 			// BeginInvoke. The delegate is cached and created on first use.
@@ -1365,7 +1365,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 				OnStateCallAdded(sender, addressId, callId, callInfo);
 		}
 
-		private void OnStateCallAdded(object sender, int addressId, int callId, CallInfo callInfo)
+		private void OnStateCallAdded(object sender, int addressId, int callId, DeviceState.CallInfo callInfo)
 		{
 			// stop timer
 			ResetTimer();
@@ -1376,7 +1376,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 		}
 
 		private PELDEBEX.Client.Phone.DeviceState.CallStateEventHandler m_onStateCallUpdated;
-		private void m_device_OnStateCallUpdated(object sender, int addressId, int callId, CallInfo callInfo)
+		private void m_device_OnStateCallUpdated(object sender, int addressId, int callId, DeviceState.CallInfo callInfo)
 		{
 			if(InvokeRequired)
 			{
@@ -1387,7 +1387,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 				OnStateCallUpdated(sender, addressId, callId, callInfo);
 		}
 
-		private void OnStateCallUpdated(object sender, int addressId, int callId, CallInfo callInfo)
+		private void OnStateCallUpdated(object sender, int addressId, int callId, DeviceState.CallInfo callInfo)
 		{
 			// stop timer
 			ResetTimer();
@@ -1397,7 +1397,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 		}
 
 		private PELDEBEX.Client.Phone.DeviceState.CallStateEventHandler m_onStateCallerId;
-		private void m_device_OnStateCallerId(object sender, int addressId, int callId, CallInfo callInfo)
+		private void m_device_OnStateCallerId(object sender, int addressId, int callId, DeviceState.CallInfo callInfo)
 		{
 			if(InvokeRequired)
 			{
@@ -1408,14 +1408,14 @@ namespace PELDEBEX.Client.Phone.Dialer
 				OnStateCallerId(sender, addressId, callId, callInfo);
 		}
 
-		private void OnStateCallerId(object sender, int addressId, int callId, CallInfo callInfo)
+		private void OnStateCallerId(object sender, int addressId, int callId, DeviceState.CallInfo callInfo)
 		{
 			// update
 			UpdateCall(callId, callInfo);
 		}
 
 		private PELDEBEX.Client.Phone.DeviceState.CallStateEventHandler m_onStateCallRemoved;
-		private void m_device_OnStateCallRemoved(object sender, int addressId, int callId, CallInfo callInfo)
+		private void m_device_OnStateCallRemoved(object sender, int addressId, int callId, DeviceState.CallInfo callInfo)
 		{
 			if(InvokeRequired)
 			{
@@ -1426,7 +1426,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 				OnStateCallRemoved(sender, addressId, callId, callInfo);
 		}
 
-		private void OnStateCallRemoved(object sender, int addressId, int callId, CallInfo callInfo)
+		private void OnStateCallRemoved(object sender, int addressId, int callId, DeviceState.CallInfo callInfo)
 		{
 			// RemoveCall reports whether the removed call was an outgoing call still dialing an
 			// external number; in that case a message is shown instead of starting the auto-close
@@ -1487,7 +1487,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 			{
 				// Dialing with no selected call takes the next free line and starts a new call.
 				// With a call selected, the text is sent as digits on that call.
-				Caller caller = DeviceState.DeviceState.GetCallerFromNumber(null, m_txtDialNumber.Text, false, false);
+				DeviceState.Caller caller = DeviceState.DeviceState.GetCallerFromNumber(null, m_txtDialNumber.Text, false, false);
                 // The Tag holds an extension set by frmDialer_PhoneNumberSelected. It is not
                 // cleared here, so a later typed number can pick up an earlier selected extension.
                 caller.Extension = (string)m_txtDialNumber.Tag;
@@ -1558,7 +1558,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 			}
 		}
 
-		bool IsCallInProgress(Caller caller)
+		bool IsCallInProgress(DeviceState.Caller caller)
 		{
 			foreach(DictionaryEntry entry in m_callTable)
 			{

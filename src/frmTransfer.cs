@@ -28,7 +28,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 		private DevExpress.XtraEditors.SimpleButton m_cmdTransfer;
 
 		private IDeviceState		m_device = null;
-		private CallInfo			m_callInfo = null;
+		private DeviceState.CallInfo			m_callInfo = null;
 
 		/// <summary>
 		/// While true, the two buttons act as Cancel and Complete for the consultation call in
@@ -36,7 +36,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 		/// </summary>
 		private bool				m_ifConsulting;
 		private int					m_consultCallId;
-		private CallInfo			m_consultCall;
+		private DeviceState.CallInfo			m_consultCall;
 
 		/// <summary>
 		/// Required designer variable.
@@ -50,7 +50,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 		private CallStateEventHandler m_onStateCallUpdated = null;
 		private CallStateEventHandler m_onStateCallRemoved = null;
 
-		public frmTransfer(IDeviceState device, CallInfo callInfo)
+		public frmTransfer(IDeviceState device, DeviceState.CallInfo callInfo)
 		{
 			//
 			// Required for Windows Form Designer support
@@ -276,7 +276,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 			m_txtDialNumber.Focus();
 		}
 
-		private void m_device_OnStateCallUpdated(object sender, int addressId, int callId, CallInfo callInfo)
+		private void m_device_OnStateCallUpdated(object sender, int addressId, int callId, DeviceState.CallInfo callInfo)
 		{
 			//Make sure this function operates in the form's thread.
 			if (this.InvokeRequired)
@@ -291,7 +291,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 				onStateCallUpdated(sender, addressId, callId, callInfo);
 		}
 
-		private void onStateCallUpdated(object sender, int addressId, int callId, CallInfo callInfo)
+		private void onStateCallUpdated(object sender, int addressId, int callId, DeviceState.CallInfo callInfo)
 		{
 			//Make sure the call is the one being consulted for transfer.
 			if (m_consultCallId != callId)
@@ -302,7 +302,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 			setButtons();
 		}
 
-		private void m_device_OnStateCallRemoved(object sender, int addressId, int callId, CallInfo callInfo)
+		private void m_device_OnStateCallRemoved(object sender, int addressId, int callId, DeviceState.CallInfo callInfo)
 		{
 			//Make sure this function operates in the form's thread.
 			if (this.InvokeRequired)
@@ -315,7 +315,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 				onStateCallRemoved(sender, addressId, callId, callInfo);
 		}
 
-		private void onStateCallRemoved(object sender, int addressId, int callId, CallInfo callInfo)
+		private void onStateCallRemoved(object sender, int addressId, int callId, DeviceState.CallInfo callInfo)
 		{
 			// The consultation call is checked first. Its removal only returns the form to
 			// Consult/Direct mode, while removal of the original call closes the form.
@@ -336,7 +336,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 			if (!m_ifConsulting)
 			{
 				//Not currently consulting with anyone thus far.
-				Caller caller = DeviceState.DeviceState.GetCallerFromNumber(null, m_txtDialNumber.Text, false, false);
+				DeviceState.Caller caller = DeviceState.DeviceState.GetCallerFromNumber(null, m_txtDialNumber.Text, false, false);
 				if (caller == null)
 				{
 					PELDEBEXMessageBox.Show(LanguageService.GetString("Message.Phone.12"));
@@ -399,7 +399,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 			if (!m_ifConsulting)
 			{
 				//Not currently consulting with anyone thus far.
-				Caller caller = DeviceState.DeviceState.GetCallerFromNumber(null, m_txtDialNumber.Text, false, false);
+				DeviceState.Caller caller = DeviceState.DeviceState.GetCallerFromNumber(null, m_txtDialNumber.Text, false, false);
 				if (caller == null)
 				{
 					PELDEBEXMessageBox.Show(LanguageService.GetString("Message.Phone.12"));
