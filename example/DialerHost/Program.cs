@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using CallInfo = PELDEBEX.Client.Phone.DeviceState.CallInfo;
 using Autofac;
 using PELDEBEX.Client.Access.Cache.Shared;
 using PELDEBEX.Client.Access.Proxy;

@@ -4,30 +4,21 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
 
 namespace PELDEBEX.Library.MixerControls
 {
     public enum MixerType { Recording, Playback }
 
-    /// <summary>The DevExpress-style look settings of the two controls.</summary>
-    public class MixerAppearance
+    internal static class MixerLook
     {
-        public Color BackColor { get; set; }
-        public Font Font { get; set; }
-        public MixerAppearanceOptions Options { get; } = new MixerAppearanceOptions();
-
-        internal void ApplyTo(Control control)
+        /// <summary>Puts the appearance's colour and font on the control where its options say so.</summary>
+        internal static void ApplyAppearance(Control control, AppearanceObject appearance)
         {
-            if (Options.UseBackColor) control.BackColor = BackColor;
-            if (Options.UseFont && Font != null) control.Font = Font;
+            if (appearance.Options.UseBackColor) control.BackColor = appearance.BackColor;
+            if (appearance.Options.UseFont && appearance.Font != null) control.Font = appearance.Font;
         }
-    }
-
-    public class MixerAppearanceOptions
-    {
-        public bool UseBackColor { get; set; }
-        public bool UseFont { get; set; }
     }
 
     /// <summary>A vertical volume slider for one sound device; disabled while it has no device.</summary>
@@ -44,7 +35,7 @@ namespace PELDEBEX.Library.MixerControls
             Controls.Add(m_trackBar);
         }
 
-        public MixerAppearance Appearance { get; } = new MixerAppearance();
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
         public string DeviceName { get; private set; }
         public MixerType MixerType { get; private set; }
 
@@ -57,7 +48,7 @@ namespace PELDEBEX.Library.MixerControls
 
         protected override void OnCreateControl()
         {
-            Appearance.ApplyTo(this);
+            MixerLook.ApplyAppearance(this, Appearance);
             base.OnCreateControl();
         }
     }
@@ -72,7 +63,7 @@ namespace PELDEBEX.Library.MixerControls
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw | ControlStyles.UserPaint, true);
         }
 
-        public MixerAppearance Appearance { get; } = new MixerAppearance();
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
         public Color MeterBackColor { get; set; } = SystemColors.Window;
         public Color MeterStartColor { get; set; } = Color.Lime;
         public Color MeterEndColor { get; set; } = Color.Yellow;
@@ -92,7 +83,7 @@ namespace PELDEBEX.Library.MixerControls
 
         protected override void OnCreateControl()
         {
-            Appearance.ApplyTo(this);
+            MixerLook.ApplyAppearance(this, Appearance);
             base.OnCreateControl();
         }
 

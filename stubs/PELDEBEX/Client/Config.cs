@@ -1,0 +1,69 @@
+// Stand-in for the host's client settings (PELDEBEX.Client.Config): the softphone account, the
+// telephony devices and saved window layouts, from the host's JSON file (StandIn.HostData).
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using Newtonsoft.Json;
+using StandIn;
+
+namespace PELDEBEX.Client.Config
+{
+    public class SoftPhoneConfig
+    {
+        public bool Enable { get; set; }
+        public string Account { get; set; }
+        public string HashedPassword { get; set; }
+        public bool ShowPhoneDialerWhenIncoming { get; set; }
+        public bool ShowTaskBarNotificationWhenIncoming { get; set; }
+        public int PhoneDialerDisplayTimeInSeconds { get; set; }
+
+        public static SoftPhoneConfig InstanceOf()
+        {
+            var s = HostData.Current.SoftPhone;
+            return new SoftPhoneConfig
+            {
+                Enable = s.Enable,
+                Account = s.Account,
+                HashedPassword = s.HashedPassword,
+                ShowPhoneDialerWhenIncoming = s.ShowPhoneDialerWhenIncoming,
+                ShowTaskBarNotificationWhenIncoming = s.ShowTaskBarNotificationWhenIncoming,
+                PhoneDialerDisplayTimeInSeconds = s.PhoneDialerDisplayTimeInSeconds,
+            };
+        }
+    }
+
+    public static class Telephony
+    {
+        public static string RecordingDevice => HostData.Current.Telephony.RecordingDevice;
+        public static string PlaybackDevice => HostData.Current.Telephony.PlaybackDevice;
+    }
+
+    /// <summary>Window bounds kept per key in the JSON file HostData.LayoutFile.</summary>
+    public class Layout
+    {
+        private static readonly Layout instance = new Layout();
+        public static Layout InstanceOf() => instance;
+
+        private static string FilePath => HostData.Current.FullPath(HostData.Current.LayoutFile);
+
+        private static Dictionary<string, int[]> Read() =>
+            File.Exists(FilePath)
+                ? JsonConvert.DeserializeObject<Dictionary<string, int[]>>(File.ReadAllText(FilePath)) ?? new Dictionary<string, int[]>()
+                : new Dictionary<string, int[]>();
+
+        public void LoadLayout(string key, string name, Form form)
+        {
+            if (!Read().TryGetValue(key, out var b)) return;
+            form.StartPosition = FormStartPosition.Manual;
+            form.SetBounds(b[0], b[1], b[2], b[3]);
+        }
+
+        public void SaveLayout(string key, string name, Form form)
+        {
+            var r = form.WindowState == FormWindowState.Normal ? form.Bounds : form.RestoreBounds;
+            var all = Read();
+            all[key] = new[] { r.X, r.Y, r.Width, r.Height };
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(all, Formatting.Indented));
+        }
+    }
+}
