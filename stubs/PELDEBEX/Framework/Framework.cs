@@ -9,6 +9,7 @@ using PELDEBEX.Client.Access.Cache.Shared;
 using PELDEBEX.Client.Framework.Attributes;
 using PELDEBEX.Client.Framework.Business;
 using PELDEBEX.Client.Framework.Main.BusinessPanel.EventArgs;
+using EntityType = PELDEBEX.ServerCluster.Object.EntityType;
 
 namespace PELDEBEX.Client.Framework
 {
@@ -130,8 +131,13 @@ namespace PELDEBEX.Client.Framework
             {
                 switch (key)
                 {
-                    case ModuleName.DLT: return new ModuleInfo(EventName.DLT.SelectedEntityChange);
-                    case "Main.BusinessPanel.Modules.ctrlBusinessPanel": return new ModuleInfo("Main.BusinessPanel.EventKeys.SelectedEntitiesChanged");
+                    // Each module names the panel a record is shown in after its own vocabulary.
+                    case ModuleName.DLT:
+                        return new ModuleInfo(EventName.DLT.SelectedEntityChange, new Dictionary<EntityType, EntityType>
+                            { [EntityType.Company] = EntityType.Companies });
+                    case "Main.BusinessPanel.Modules.ctrlBusinessPanel":
+                        return new ModuleInfo("Main.BusinessPanel.EventKeys.SelectedEntitiesChanged", new Dictionary<EntityType, EntityType>
+                            { [EntityType.Contact] = EntityType.Individual, [EntityType.Company] = EntityType.Organization });
                     default: throw new KeyNotFoundException("No module " + key);
                 }
             }
@@ -141,19 +147,32 @@ namespace PELDEBEX.Client.Framework
     public class ModuleInfo
     {
         private readonly string selectionEvent;
-        internal ModuleInfo(string selectionEvent) { this.selectionEvent = selectionEvent; }
+        private readonly Dictionary<EntityType, EntityType> panelTypes;
 
-        public IModule CreateModule(LoadOptionsArgs options, bool flag) => new EntitySearchModule(selectionEvent);
+        internal ModuleInfo(string selectionEvent, Dictionary<EntityType, EntityType> panelTypes)
+        {
+            this.selectionEvent = selectionEvent;
+            this.panelTypes = panelTypes;
+        }
+
+        public IModule CreateModule(LoadOptionsArgs options, bool flag) => new EntitySearchModule(selectionEvent, panelTypes);
     }
 
     /// <summary>
     /// The entity search: a list of the CRM records in the panel it is given; picking records raises
-    /// its selection event with MultiEntityArgs.
+    /// its selection event with MultiEntityArgs, whose panel type is that of the first record picked
+    /// (Company records are shown in the "Companies" panel of DLT, for instance).
     /// </summary>
     internal sealed class EntitySearchModule : BaseClass, IModule
     {
         private readonly string selectionEvent;
-        public EntitySearchModule(string selectionEvent) { this.selectionEvent = selectionEvent; }
+        private readonly Dictionary<EntityType, EntityType> panelTypes;
+
+        public EntitySearchModule(string selectionEvent, Dictionary<EntityType, EntityType> panelTypes)
+        {
+            this.selectionEvent = selectionEvent;
+            this.panelTypes = panelTypes;
+        }
 
         public void ShowUI(bool modal, Control parent) => ShowUI(modal, parent, false);
 
@@ -169,7 +188,8 @@ namespace PELDEBEX.Client.Framework
             list.SelectedIndexChanged += (s, e) =>
             {
                 var picked = list.SelectedItems.Cast<IEntityItem>().ToList();
-                var type = picked.Count > 0 ? picked[0].EntityType : default;
+                var type = picked.Count == 0 ? default
+                    : panelTypes.TryGetValue(picked[0].EntityType, out var panel) ? panel : picked[0].EntityType;
                 RaiseSupportedEvent(selectionEvent, this, new MultiEntityArgs(type, picked));
             };
             parent.Controls.Add(list);
