@@ -80,7 +80,9 @@ namespace DialerHost
                     using (var form = new FrmAddressBook())
                     {
                         var result = form.ShowDialog(PELDEBEX.Client.Global.Global.FrmMain);
-                        Console.WriteLine($"FrmAddressBook {result} {form.SelectedEntity} {form.PhoneNumberSelected}");
+                        Console.WriteLine(result == DialogResult.OK
+                            ? $"FrmAddressBook {result} {form.SelectedEntity} {form.PhoneNumberSelected}"
+                            : $"FrmAddressBook {result}");
                     }
                     break;
                 case "frmDialer":
