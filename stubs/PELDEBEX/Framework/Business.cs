@@ -24,8 +24,8 @@ namespace PELDEBEX.Client.Framework.Business
     }
 
     /// <summary>
-    /// A small popup at the bottom-right of the given form's screen showing caption, text and image;
-    /// clicking it calls Open() and closes it.
+    /// A small popup over the bottom-right of the given form showing caption, text and image, shown on
+    /// that form's thread; clicking it calls Open() and closes it.
     /// </summary>
     public abstract class Alerter<T>
     {
@@ -84,7 +84,7 @@ namespace PELDEBEX.Client.Framework.Business
             popup.Click += click;
             foreach (Control c in popup.Controls) c.Click += click;
 
-            var area = m_form != null ? Screen.GetWorkingArea(m_form) : Screen.PrimaryScreen.WorkingArea;
+            var area = m_form != null && m_form.Visible ? m_form.RectangleToScreen(m_form.ClientRectangle) : Screen.PrimaryScreen.WorkingArea;
             popup.Location = new Point(area.Right - popup.Width - 8, area.Bottom - popup.Height - 8);
             LastPopup = popup;
             popup.Show();
