@@ -56,14 +56,14 @@ namespace PELDEBEX.Client.Phone.Dialer
                 string title;
                 string content;
                 // Title and body join the caller details with the language texts of these keys.
-                if (e.CallerName == null && e.CallerNumber == null)
+                if (string.IsNullOrEmpty(e.CallerName) && e.CallerNumber == null)
                 {
                     title = LanguageService.GetString("Phone.TaskbarNotification.IncomingTitle_Unknown");
                     content = LanguageService.GetString("Phone.TaskbarNotification.IncomingBody_Unknown");
                 }
                 else if (entityInfo == null)
                 {
-                    title = (e.CallerName == null ? "" : (e.CallerName + ": ")) +
+                    title = (string.IsNullOrEmpty(e.CallerName) ? "" : (e.CallerName + ": ")) +
                             (e.CallerNumber == null ? "" : (e.CallerNumber + ": ")) +
                             LanguageService.GetString("Phone.TaskbarNotification.IncomingTitle_UnknownNumber");
                     content = LanguageService.GetString("Phone.TaskbarNotification.IncomingBody_UnknownNumber1") +
@@ -74,7 +74,7 @@ namespace PELDEBEX.Client.Phone.Dialer
                 {
                     title = entityInfo.EntityName + ": ";
                     content = LanguageService.GetString("Phone.TaskbarNotification.IncomingTitle") +
-                              (e.CallerName == null ? "" : (e.CallerName + ": ")) +
+                              (string.IsNullOrEmpty(e.CallerName) ? "" : (e.CallerName + ": ")) +
                               (e.CallerNumber == null ? "" : (e.CallerNumber + ": ")) +
                               LanguageService.GetString("Phone.TaskbarNotification.IncomingCall");
                 }
