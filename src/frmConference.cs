@@ -40,8 +40,9 @@ namespace PELDEBEX.Client.Phone.Dialer
 		{
 			if (disposing)
 			{
-				// The device event handlers attached in initEvents are not detached here; only the
-				// language subscription is removed.
+				m_device.OnStateCallAdded -= this.m_device_OnStateCallAdded;
+				m_device.OnStateCallUpdated -= this.m_device_OnStateCallUpdated;
+				m_device.OnStateCallRemoved -= this.m_device_OnStateCallRemoved;
 				LanguageService.OnLanguageChanged -= LanguageService_OnLanguageChanged;
 				if (components != null)
 				{
