@@ -61,8 +61,15 @@ namespace PELDEBEX.Client.Phone.DeviceState
             lock (m_lock) return m_lines.SelectMany(l => l.Calls).ToArray();
         }
 
-        public int GetReceiveLevel() => 0;   // no sound device here
-        public int GetSendLevel() => 0;
+        /// <summary>
+        /// The line's level on a 0-100 scale: while a call is Connected and the side is not muted, a
+        /// level that moves between 40 and 69 (no sound device here to measure); 0 otherwise.
+        /// </summary>
+        public int GetReceiveLevel() => ReceiveMuted ? 0 : Level();
+        public int GetSendLevel() => SendMuted ? 0 : Level();
+
+        private int Level() =>
+            FindCalls().Any(c => c.CallState == CallState.Connected) ? 40 + (Environment.TickCount & int.MaxValue) / 200 % 30 : 0;
         public void MuteReceive(bool mute) { ReceiveMuted = mute; }
         public void MuteSend(bool mute) { SendMuted = mute; }
 
