@@ -8,7 +8,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using DevExpress.XtraEditors;
 using PELDEBEX.Client.Framework.Business;
 using PELDEBEX.Client.Phone.DeviceState;
 using PELDEBEX.Client.Phone.Dialer;
@@ -51,7 +50,7 @@ namespace Dialer.Tests
         private List<string> Sent(CallInfo call) { lock (device.SentDigits) return device.SentDigits.TryGetValue(call.CallId, out var l) ? l.ToList() : new List<string>(); }
         private bool Closed => host.Ui(() => dialer.IsDisposed);
 
-        /// <summary>Clicks a button that opens a modal dialog (or message box), and gives the dialog once it shows.</summary>
+        /// <summary>Opens a modal dialog (or message box) from the UI thread; gives it once shown.</summary>
         private Form Modal(Action open, Func<Form, bool> which)
         {
             host.MainForm.BeginInvoke(open);
