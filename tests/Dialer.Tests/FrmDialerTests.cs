@@ -19,8 +19,7 @@ using Xunit;
 namespace Dialer.Tests
 {
     /// <summary>The dialer window (FrmDialer) the host opens with ShowFrmDialer / ShowFrmDialer_Other, and incoming calls.</summary>
-    /// <summary>One phone server for the whole class: the module's socket.io client keeps its connection
-    /// manager per address, and a server restarted under it may leave the next login waiting.</summary>
+    /// <summary>One phone server for the whole class (each test hangs up extension 1001 first).</summary>
     public class FrmDialerTests : IClassFixture<Pbx>
     {
         private readonly Pbx pbx;
