@@ -46,6 +46,7 @@ function ring(ext, number, name) {
 
 io.on('connection', (socket) => {
   let me = null;
+  console.log(`connection ${socket.id}`);
 
   socket.on('Phone_Login', (data) => {
     console.log(`recv Phone_Login ${data}`);
