@@ -48,6 +48,13 @@ public class DialerService : IDialerService
     /// </summary>
     public void ShowFrmDialer(PhoneNumberLoadArgs args, bool closeWhenNoPhone)
     {
+        // The form is built on the main form's thread, never on a phone or background thread.
+        if (Global.Global.FrmMain.InvokeRequired)
+        {
+            Global.Global.FrmMain.Invoke(new Action(() => ShowFrmDialer(args, closeWhenNoPhone)));
+            return;
+        }
+
         DialerStatus dialerStatus = new();
         if (_frmDialer == null)
         {
