@@ -16,7 +16,7 @@ namespace Dialer.Tests
     /// <summary>One phone server and one host with the softphone started, for all the popup tests.</summary>
     public sealed class PopupHost : IDisposable
     {
-        public NotificationTests.RawPbx Pbx { get; } = new NotificationTests.RawPbx();
+        public Pbx Pbx { get; } = NotificationTests.RawPbx();
         public TestHost Host { get; }
 
         public PopupHost()
@@ -40,7 +40,7 @@ namespace Dialer.Tests
     public class NotificationTests : IClassFixture<PopupHost>
     {
         private readonly TestHost host;
-        private readonly RawPbx pbx;
+        private readonly Pbx pbx;
 
         public NotificationTests(PopupHost fixture)
         {
@@ -134,48 +134,18 @@ namespace Dialer.Tests
         /// standard input and sends that message as it is to every client (the server's ring always
         /// sends a number).
         /// </summary>
-        public sealed class RawPbx : IDisposable
+        private const string Wrapper =
+            "const dir = process.cwd(); const sio = require(require.resolve('socket.io', { paths: [dir] }));\n" +
+            "const S = sio.Server; let io; sio.Server = function (...a) { return io = new S(...a); };\n" +
+            "require('readline').createInterface({ input: process.stdin }).on('line', (l) => {\n" +
+            "  const m = /^raw (\\S+) (.*)$/.exec(l.trim()); if (m) io.emit(m[1], m[2]); });\n" +
+            "require(dir + '/server.js');\n";
+
+        public static Pbx RawPbx()
         {
-            private const string Wrapper =
-                "const dir = process.cwd(); const sio = require(require.resolve('socket.io', { paths: [dir] }));\n" +
-                "const S = sio.Server; let io; sio.Server = function (...a) { return io = new S(...a); };\n" +
-                "require('readline').createInterface({ input: process.stdin }).on('line', (l) => {\n" +
-                "  const m = /^raw (\\S+) (.*)$/.exec(l.trim()); if (m) io.emit(m[1], m[2]); });\n" +
-                "require(dir + '/server.js');\n";
-
-            private readonly string _script = Path.Combine(Path.GetTempPath(), "rawpbx-" + Guid.NewGuid().ToString("N") + ".js");
-            private readonly Process _process;
-            private volatile bool _listening;
-
-            public RawPbx()
-            {
-                File.WriteAllText(_script, Wrapper);
-                var info = new ProcessStartInfo("node", "\"" + _script + "\"")
-                {
-                    WorkingDirectory = Path.Combine(TestHost.Root, "stubs", "pbx"),
-                    UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
-                };
-                info.EnvironmentVariables["PBX_PORT"] = "3031";
-                _process = Process.Start(info);
-                _process.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("listening")) _listening = true; };
-                _process.ErrorDataReceived += (s, e) => { };
-                _process.BeginOutputReadLine();
-                _process.BeginErrorReadLine();
-                Assert.True(TestHost.WaitFor(() => _listening), "the phone server did not start");
-            }
-
-            public void Command(string line)
-            {
-                _process.StandardInput.WriteLine(line);
-                _process.StandardInput.Flush();
-            }
-
-            public void Dispose()
-            {
-                try { _process.Kill(); } catch (InvalidOperationException) { }
-                _process.WaitForExit(5000);
-                File.Delete(_script);
-            }
+            var script = Path.Combine(Path.GetTempPath(), "rawpbx.js");
+            File.WriteAllText(script, Wrapper);
+            return new Pbx(script);
         }
     }
 }

@@ -102,9 +102,9 @@ namespace Dialer.Tests
         private readonly Process _process;
         private readonly ConcurrentQueue<string> _lines = new ConcurrentQueue<string>();
 
-        public Pbx()
+        public Pbx(string script = "server.js")
         {
-            var info = new ProcessStartInfo("node", "server.js")
+            var info = new ProcessStartInfo("node", "\"" + script + "\"")
             {
                 WorkingDirectory = Path.Combine(TestHost.Root, "stubs", "pbx"),
                 UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true
