@@ -102,7 +102,9 @@ namespace Dialer.Tests
         private readonly Process _process;
         private readonly ConcurrentQueue<string> _lines = new ConcurrentQueue<string>();
 
-        public Pbx(string script = "server.js")
+        public Pbx() : this("server.js") { }
+
+        internal Pbx(string script)
         {
             var info = new ProcessStartInfo("node", "\"" + script + "\"")
             {
