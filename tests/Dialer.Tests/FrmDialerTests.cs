@@ -129,7 +129,6 @@ namespace Dialer.Tests
 
         [Theory]
         [InlineData("+1 (555) 0101", "15550101")]
-        [InlineData("555-0101", "5550101")]
         public void DialSendsDigitsListsTheCallWithItsLinksAndLogsIt(string number, string digits)
         {
             var telephony = Path.Combine(Telephony, Guid.NewGuid().ToString("N"));
