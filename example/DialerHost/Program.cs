@@ -45,7 +45,6 @@ namespace DialerHost
             var container = new ContainerBuilder().AddPhoneDialerDependency().Build();
             ApplicationDependencyInjection.ServiceProvider = new ServiceProviderAdapter(t => container.ResolveOptional(t));
             PELDEBEX.Client.Global.Global.FrmMain = mainForm;
-            mainForm.CreateControl();
             _ = mainForm.Handle;
             var module = new PhoneDialerModuleClass();
             module.AddSupportedEvent(ReturnedEventConstant.LineStatusChanged, (key, sender, e) =>

@@ -6,11 +6,10 @@ const readline = require('readline');
 const { Server } = require('socket.io');
 
 const port = Number(process.env.PBX_PORT || 3031);
-const extensionsFile = process.env.PBX_EXTENSIONS || path.join(__dirname, 'extensions.json');
 
 // extension -> { name, password, status, peer, sockets }
 const extensions = new Map();
-for (const e of JSON.parse(fs.readFileSync(extensionsFile, 'utf8'))) {
+for (const e of JSON.parse(fs.readFileSync(path.join(__dirname, 'extensions.json'), 'utf8'))) {
   extensions.set(String(e.Extension), { name: e.Name, password: e.Password, status: 'NotInUse', peer: null, sockets: new Set() });
 }
 

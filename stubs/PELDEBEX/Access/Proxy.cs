@@ -2,9 +2,7 @@
 // connection event source (PELDEBEX.Client.Access.Event): data from the host's JSON file
 // (StandIn.HostData), user settings kept in HostData.UserSettingsFile.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using Newtonsoft.Json;
 using StandIn;
 using EntityBase = PELDEBEX.ServerCluster.Common.EntityBase;
 using CrmEntity = PELDEBEX.ServerCluster.Object.Entity;
@@ -61,12 +59,7 @@ namespace PELDEBEX.Client.Access.Proxy
 
     public class UserSettingAccess
     {
-        private static string FilePath => HostData.Current.FullPath(HostData.Current.UserSettingsFile);
-
-        private static List<UserSetting> ReadAll() =>
-            File.Exists(FilePath)
-                ? JsonConvert.DeserializeObject<List<UserSetting>>(File.ReadAllText(FilePath)) ?? new List<UserSetting>()
-                : new List<UserSetting>();
+        private static List<UserSetting> ReadAll() => HostData.Current.ReadFile<List<UserSetting>>(HostData.Current.UserSettingsFile);
 
         /// <summary>The login user's setting under the key; null when there is none.</summary>
         public UserSetting Get(string key) =>
@@ -77,7 +70,7 @@ namespace PELDEBEX.Client.Access.Proxy
             var all = ReadAll();
             all.RemoveAll(s => s.Key == setting.Key && s.UserId == setting.UserId);
             all.Add(setting);
-            File.WriteAllText(FilePath, JsonConvert.SerializeObject(all, Formatting.Indented));
+            HostData.Current.WriteFile(HostData.Current.UserSettingsFile, all);
         }
     }
 

@@ -1,9 +1,7 @@
 // Stand-in for the host's client settings (PELDEBEX.Client.Config): the softphone account, the
 // telephony devices and saved window layouts, from the host's JSON file (StandIn.HostData).
 using System.Collections.Generic;
-using System.IO;
 using System.Windows.Forms;
-using Newtonsoft.Json;
 using StandIn;
 
 namespace PELDEBEX.Client.Config
@@ -44,12 +42,7 @@ namespace PELDEBEX.Client.Config
         private static readonly Layout instance = new Layout();
         public static Layout InstanceOf() => instance;
 
-        private static string FilePath => HostData.Current.FullPath(HostData.Current.LayoutFile);
-
-        private static Dictionary<string, int[]> Read() =>
-            File.Exists(FilePath)
-                ? JsonConvert.DeserializeObject<Dictionary<string, int[]>>(File.ReadAllText(FilePath)) ?? new Dictionary<string, int[]>()
-                : new Dictionary<string, int[]>();
+        private static Dictionary<string, int[]> Read() => HostData.Current.ReadFile<Dictionary<string, int[]>>(HostData.Current.LayoutFile);
 
         public void LoadLayout(string key, string name, Form form)
         {
@@ -63,7 +56,7 @@ namespace PELDEBEX.Client.Config
             var r = form.WindowState == FormWindowState.Normal ? form.Bounds : form.RestoreBounds;
             var all = Read();
             all[key] = new[] { r.X, r.Y, r.Width, r.Height };
-            File.WriteAllText(FilePath, JsonConvert.SerializeObject(all, Formatting.Indented));
+            HostData.Current.WriteFile(HostData.Current.LayoutFile, all);
         }
     }
 }

@@ -35,6 +35,16 @@ namespace StandIn
 
         /// <summary>A path from the file, made absolute against the file's folder.</summary>
         public string FullPath(string path) => Path.Combine(Folder, path);
+
+        /// <summary>A JSON file named in this file, or a new T while it does not exist.</summary>
+        public T ReadFile<T>(string name) where T : new()
+        {
+            var path = FullPath(name);
+            return File.Exists(path) ? JsonConvert.DeserializeObject<T>(File.ReadAllText(path)) ?? new T() : new T();
+        }
+
+        public void WriteFile(string name, object value) =>
+            File.WriteAllText(FullPath(name), JsonConvert.SerializeObject(value, Formatting.Indented));
     }
 
     public sealed class SoftPhoneData
