@@ -74,13 +74,15 @@ namespace PELDEBEX.Client.Phone.Dialer
                 }
 
                 // The digit is sent as a key press so it is typed into the box in place of the
-                // letter.
+                // letter; base listeners see it there, rather than the letter typed.
                 SendKey(null, new KeyPressEventArgs(c));
                 // Marking the original event handled stops the letter itself from being entered
                 // after the digit.
                 e.Handled = true;
-                // Base listeners see the digit rather than the letter typed.
-                base.OnKeyPress(new KeyPressEventArgs(c));
+            }
+            else
+            {
+                base.OnKeyPress(e);
             }
         }
 

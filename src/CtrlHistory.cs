@@ -84,9 +84,9 @@ namespace PELDEBEX.Client.Phone.Dialer
                 callInfos = _callLogService.GetReceivedCallInfos().Result;
             }
 
-            // The service list is walked from its last item to its first, so the item at index 0
-            // ends up at the top of the flow panel. This assumes the service returns newest first;
-            // SetControlFirst keeps that order for later arrivals.
+            // The service keeps its list oldest first and it is walked from its last item to its
+            // first, so the newest call ends up at the top of the flow panel; SetControlFirst keeps
+            // that order for later arrivals.
             for (var i = callInfos.Count - 1; i >= 0; i--)
             {
                 SetControl(callInfos[i]);

@@ -86,8 +86,8 @@ public class DialerService : IDialerService
 
     private void OnCallingStatusChanged(IList<CallInfo> callInfos)
     {
-        // Any non-empty change in the calling list brings the dialer up, not only a new call. The
-        // form is then marked to close on hangup.
+        // Any non-empty change in the calling list brings the dialer up, not only a new call. A
+        // form opened here is then marked to close on hangup.
         if (PELDEBEX.Client.Config.SoftPhoneConfig.InstanceOf().ShowPhoneDialerWhenIncoming && callInfos.Count > 0)
         {
             ShowFrmDialer((PhoneNumberLoadArgs)null, true);
@@ -104,6 +104,12 @@ public class DialerService : IDialerService
 
         _frmDialer.Show();
 
+        // Load closes the dialer when the softphone cannot be opened, and the field is cleared.
+        if (_frmDialer == null)
+        {
+            return;
+        }
+
         if (_frmDialer.WindowState == FormWindowState.Minimized)
         {
             _frmDialer.WindowState = FormWindowState.Normal;
@@ -118,6 +124,11 @@ public class DialerService : IDialerService
         // The form is shown before the number is loaded. A minimized dialer is restored so an
         // incoming call is visible.
         _frmDialer.Show();
+
+        if (_frmDialer == null)
+        {
+            return;
+        }
 
         if (args != null)
         {
@@ -137,7 +148,11 @@ public class DialerService : IDialerService
             _frmDialer.LoadPhoneNumber(args);
         }
 
-        _frmDialer.CloseWhenHangup = closeWhenNoPhone;
+        // A dialer that was already open keeps how it closes.
+        if (!dialerStatus.IsDialerFormOpen)
+        {
+            _frmDialer.CloseWhenHangup = closeWhenNoPhone;
+        }
     }
 
     private void frmDialer_FormClosing(object sender, FormClosingEventArgs e)

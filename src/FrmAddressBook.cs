@@ -69,16 +69,16 @@ namespace PELDEBEX.Client.Phone.Dialer {
 		}
 
 		/// <summary>
-		/// Clears first, so any event that is rejected below leaves an empty list and a disabled
-		/// Select button. Always returns null.
+		/// Clears once the event is the hosted module's, so any event of it that is rejected below
+		/// leaves an empty list and a disabled Select button. Always returns null.
 		/// </summary>
 		private EventArgs OnSelectedEntityChange(string e, object m, EventArgs o) {
-			ClearSelection();
-
 			// Ignores events raised by modules other than the one hosted here.
 			if (m != this.module) {
 				return null;
 			}
+			ClearSelection();
+
 			MultiEntityArgs args = (MultiEntityArgs)o;
 			if (args.Entities.Count == 0) {
 				return null;

@@ -15,6 +15,8 @@ namespace PELDEBEX.Client.Phone.Dialer
                     components.Dispose();
                 }
                 LanguageService.LanguageChanged -= LanguageChanged;
+                _callingService.CallingInfosChangedEvent -= OnCallingInfosChangedEvent;
+                _timer?.Dispose();
                 if (_softPhoneWrapper != null)
                 {
                     _softPhoneWrapper.SoftPhoneDisposed -= Webphone_WebphoneDisposed;

@@ -138,9 +138,9 @@ namespace PELDEBEX.Client.Phone.Dialer
             {
                 Logger.LogError(ex, "Open Softphone failed");
                 PELDEBEXMessageBox.Show("Softphone開啟失敗!", "撥號器錯誤");
-                // Close here does not stop this method; the calling-info subscription below still
-                // runs on the closing form.
+                // The closed form subscribes to no calling info.
                 Close();
+                return;
             }
 
             // Subscribe first, then pull the current list once, so calls already in progress show

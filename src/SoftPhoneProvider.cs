@@ -3,8 +3,8 @@ using CommonLock = PELDEBEX.Utils.Common.TimedLock;
 namespace PELDEBEX.Client.Phone.Dialer
 {
     /// <summary>
-    /// Keeps at most one wrapper per SoftPhoneId; every dictionary access except the key snapshot
-    /// runs under _softPhonesLock.
+    /// Keeps at most one wrapper per SoftPhoneId; every dictionary access runs under
+    /// _softPhonesLock.
     /// </summary>
     public class SoftPhoneProvider : ISoftPhoneProvider
     {
@@ -33,9 +33,12 @@ namespace PELDEBEX.Client.Phone.Dialer
 
         public System.Collections.Generic.IList<SoftPhoneId> GetConnectSoftPhoneIds()
         {
-            // Returns a copy of the keys, so callers can remove entries while iterating the
-            // result.
-            return System.Linq.Enumerable.ToList(_softPhones.Keys);
+            // Returns a copy of the keys, taken under the lock, so callers can remove entries
+            // while iterating the result.
+            using (CommonLock.Lock(_softPhonesLock))
+            {
+                return System.Linq.Enumerable.ToList(_softPhones.Keys);
+            }
         }
 
         public ISoftPhoneWrapper AddSoftPhone(SoftPhoneId softPhoneId, ISoftPhone softPhone)

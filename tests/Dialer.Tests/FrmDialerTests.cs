@@ -10,8 +10,10 @@ using Newtonsoft.Json;
 using PELDEBEX.Client.Access.Cache.Shared;
 using PELDEBEX.Client.Access.Proxy;
 using PELDEBEX.Client.Framework.Phone.LineManager.EventArgs;
+using PELDEBEX.Client.Language;
 using PELDEBEX.Client.Phone.Dialer;
 using PELDEBEX.Client.Phone.Dialer.Main;
+using PELDEBEX.Library.FormLibrary;
 using PELDEBEX.Utils.DependencyInjection;
 using StandIn;
 using Xunit;
@@ -59,6 +61,15 @@ namespace Dialer.Tests
             host.Ui(() => Field<FlowLayoutPanel>(form, "lsCallDisplays").Controls.OfType<CtrlCallingDisplay>().ToList());
 
         private static string Text(TestHost host, object control, string name) => host.Ui(() => Field<Control>(control, name).Text);
+
+        /// <summary>Whether any dialer window still listens to the calling list or to language changes.</summary>
+        private static bool DialerListens()
+        {
+            var calling = ApplicationDependencyInjection.ServiceProvider.GetService<ISoftPhoneCallingService>();
+            var handlers = new[] { (Delegate)calling.GetType().GetField("CallingInfosChangedEvent", Any).GetValue(calling),
+                (Delegate)typeof(LanguageService).GetField("LanguageChanged", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null) };
+            return handlers.Where(h => h != null).SelectMany(h => h.GetInvocationList()).Any(h => h.Target is FrmDialer);
+        }
 
         [Fact]
         public void ShowFrmDialerListsTheEntityNumbersAndItsLinkOpensTheRecord()
@@ -123,8 +134,11 @@ namespace Dialer.Tests
         public void LettersTypeAsKeypadDigits(string typed, string shown)
         {
             using var box = new CtrlDialEdit();
+            var heard = "";
+            box.KeyPress += (s, e) => heard += e.KeyChar;
             foreach (var c in typed) box.SendKey(null, new KeyPressEventArgs(c));
             Assert.Equal(shown, box.Text);
+            Assert.Equal(shown, heard);  // listeners hear each key once, a letter as its digit
         }
 
         [Theory]
@@ -241,6 +255,22 @@ namespace Dialer.Tests
             Assert.False(host.Ui(() => form.TopMost));
             host.Ui(() => Field<Button>(form, "btnExit").PerformClick());
             Assert.True(TestHost.WaitFor(() => host.OpenForm<FrmDialer>() == null));
+            Assert.False(DialerListens());
+        }
+
+        [Fact]
+        public void DialerThatCannotOpenTheSoftphoneSaysSoOnceAndCloses()
+        {
+            using var host = NewHost(edit: d => d.SoftPhone.Enable = false);
+            var done = false;
+            host.MainForm.BeginInvoke(new Action(() => { DialerHost.Program.Perform("ShowFrmDialer_Other=5550100"); done = true; }));
+            Form box = null;
+            Assert.True(TestHost.WaitFor(() => (box = host.Ui(() => Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name.Contains("MessageBox")))) != null));
+            Assert.Equal("Softphone開啟失敗!", PELDEBEXMessageBox.LastMessage);
+            host.Ui(() => box.Close());
+            Assert.True(TestHost.WaitFor(() => done, 3000), "a second error came: " + PELDEBEXMessageBox.LastMessage);
+            Assert.True(host.OpenForm<FrmDialer>().IsDisposed);
+            Assert.False(DialerListens());
         }
 
         [Theory]
@@ -255,6 +285,21 @@ namespace Dialer.Tests
             Assert.True(TestHost.WaitFor(() => host.OpenForm<FrmDialer>() != null));
             if (typed) host.Ui(() => Field<CtrlDialEdit>(host.OpenForm<FrmDialer>(), "txtPhoneNumber").SendKey(null, new KeyPressEventArgs('5')));
             Assert.Equal(closes, TestHost.WaitFor(() => host.OpenForm<FrmDialer>() == null, 2500));
+        }
+
+        [Fact]
+        public void WindowClosedBeforeTheDisplayTimeStopsItsTimer()
+        {
+            using var host = NewHost(displaySeconds: 1);
+            host.Perform("StartSoftPhone");
+            Assert.True(TestHost.WaitFor(() => host.Written.Contains("connected=True")));
+            pbx.Command("ring 1001 5550100");
+            Assert.True(TestHost.WaitFor(() => host.OpenForm<FrmDialer>() != null));
+            var form = host.OpenForm<FrmDialer>();
+            var timer = Field<System.Timers.Timer>(form, "_timer");
+            Assert.True(timer.Enabled);
+            host.Ui(() => Field<Button>(form, "btnExit").PerformClick());
+            Assert.False(timer.Enabled);
         }
     }
 }
