@@ -144,8 +144,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 			else if (m_type == CallHistoryType.Missed)
 				m_callHistory.NewMissedCall += m_callHistory_NewCall;
 
-			// This handler is removed in Dispose; the history events subscribed above stay
-			// attached after disposal.
+			// This handler and the history events subscribed above are removed in Dispose.
 			LanguageService.OnLanguageChanged += 
 				new PELDEBEX.Client.Language.LanguageChangedDlg(LanguageService_OnLanguageChanged);
 		}
@@ -159,6 +158,9 @@ namespace PELDEBEX.Client.Phone.Dialer
 			{
 				LanguageService.OnLanguageChanged -= 
 					new LanguageChangedDlg(LanguageService_OnLanguageChanged);
+				m_callHistory.NewDialedCall -= m_callHistory_NewCall;
+				m_callHistory.NewReceivedCall -= m_callHistory_NewCall;
+				m_callHistory.NewMissedCall -= m_callHistory_NewCall;
 				if(components != null)
 				{
 					components.Dispose();

@@ -282,6 +282,16 @@ namespace Dialer.Tests
         }
 
         [Fact]
+        public void AClosedHistoryPanelLeavesTheHistory()
+        {
+            Click(dialer, "m_cmdDialed");
+            var history = Find<ctrlHistory>(host.Ui(() => F<Control>(dialer, "m_pnlDialed")));
+            Click(dialer, "m_cmdClose");
+            device.Dial(1, DeviceState.GetCallerFromNumber(null, "5550200", false, false));   // the history lives on and records a call
+            Assert.Equal("Dialed calls (0)", host.Ui(() => F<Control>(history, "m_lblTitle").Text));
+        }
+
+        [Fact]
         public void ClosesWhenTheDeviceLeavesReady()
         {
             DismissMessageBox(() => device.SetDeviceStatus(DeviceStatus.NotReady));
