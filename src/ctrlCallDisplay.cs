@@ -229,6 +229,7 @@ namespace PELDEBEX.Client.Phone.Dialer
                 // Unsubscribing from the language event stops the service from holding this
                 // control and calling into it after disposal.
                 Language.LanguageService.OnLanguageChanged -= LanguageService_OnLanguageChanged;
+                if (m_timerDuration != null) m_timerDuration.Dispose();
                 if (components != null)
                 {
                     components.Dispose();

@@ -627,6 +627,11 @@ namespace PELDEBEX.Client.Phone.Dialer
 					m_device.OnStateDeviceUpdated -= new PELDEBEX.Client.Phone.DeviceState.DeviceStateEventHandler(m_device_OnStateDeviceUpdated);
 				}
 
+				m_timerVolume.Dispose();
+				m_timerClose.Dispose();
+				if(sendDTMFTimer != null)
+					sendDTMFTimer.Dispose();
+
 				if (components != null)
 				{
 					components.Dispose();

@@ -240,6 +240,17 @@ namespace Dialer.Tests
         }
 
         [Fact]
+        public void ClosingDuringACallStopsItsTimers()
+        {
+            Connected();
+            var display = Find<ctrlCallDisplay>(dialer);
+            Click(dialer, "m_cmdClose");
+            Assert.True(Closed);
+            Assert.False(F<System.Timers.Timer>(dialer, "m_timerVolume").Enabled);
+            Assert.False(F<System.Timers.Timer>(display, "m_timerDuration").Enabled);
+        }
+
+        [Fact]
         public void RedialPutsTheLastNumberBackAndClearEmptiesIt()
         {
             Connected("5550200");
