@@ -1456,8 +1456,10 @@ namespace PELDEBEX.Client.Phone.Dialer
 		private void m_device_OnStateDeviceUpdated(object sender, DeviceStatus newStatus)
 		{
 			// Any device status other than Ready makes the dialer unusable, so the user is told
-			// and the form closes.
-			if(newStatus != DeviceStatus.Ready)
+			// and the form closes, on the UI thread.
+			if(InvokeRequired)
+				BeginInvoke(new PELDEBEX.Client.Phone.DeviceState.DeviceStateEventHandler(m_device_OnStateDeviceUpdated), new object[]{sender, newStatus});
+			else if(newStatus != DeviceStatus.Ready)
 			{
 				PELDEBEXMessageBox.Show(this, LanguageService.GetString("Message.Phone.05"), LanguageService.GetString("Message.Phone.06"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				this.Close();

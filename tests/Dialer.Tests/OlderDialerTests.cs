@@ -302,10 +302,18 @@ namespace Dialer.Tests
             Assert.Equal("Dialed calls (0)", host.Ui(() => F<Control>(history, "m_lblTitle").Text));
         }
 
-        [Fact]
-        public void ClosesWhenTheDeviceLeavesReady()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ClosesWhenTheDeviceLeavesReady(bool deviceThread)
         {
-            DismissMessageBox(() => device.SetDeviceStatus(DeviceStatus.NotReady));
+            var box = Modal(() =>
+            {
+                if (deviceThread) ThreadPool.QueueUserWorkItem(_ => device.SetDeviceStatus(DeviceStatus.NotReady));
+                else device.SetDeviceStatus(DeviceStatus.NotReady);
+            }, f => f.GetType().Name.Contains("MessageBox"));
+            Assert.False(host.Ui(() => box.InvokeRequired));      // the message shows on the dialer's thread
+            host.Ui(box.Close);
             Wait(() => Closed);
         }
 
