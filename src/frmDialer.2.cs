@@ -142,6 +142,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 
 				// volume timer
 				m_timerVolume = new System.Timers.Timer(VolumeRefreshPeriod);
+				m_timerVolume.SynchronizingObject = this;
 
 				// speaker meter
 				m_ctrlSpeakerMeter.Minimum = 0;
@@ -1637,6 +1638,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 			{
 				// timer for sending second key
 				sendDTMFTimer = new System.Timers.Timer(500.0);
+				sendDTMFTimer.SynchronizingObject = this;
 				sendDTMFTimer.Elapsed += new System.Timers.ElapsedEventHandler(m_sendDTMF_Elapsed);
 			}
 
@@ -1667,8 +1669,8 @@ namespace PELDEBEX.Client.Phone.Dialer
 
 			// send seconde key,
 			if(m_sendSecondDtmfKey == null) m_sendSecondDtmfKey = new System.Action(SendSecondDtmfKey);
-			// Timers fire on a thread-pool thread, so the device call is marshalled to the UI
-			// thread.
+			// The timer fires on the UI thread (its SynchronizingObject); the device call is
+			// queued after this handler.
 			BeginInvoke(m_sendSecondDtmfKey);
 
 			// enable button

@@ -239,6 +239,24 @@ namespace Dialer.Tests
             Wait(() => Level(meter) > 0);
         }
 
+        /// <summary>While the UI thread is busy, the level and record timers wait for it: they touch no control from their own threads.</summary>
+        [Fact]
+        public void TimersLeaveTheControlsToTheUiThread()
+        {
+            Connected();
+            var meter = host.Ui(() => F<Control>(dialer, "m_ctrlSpeakerMeter"));
+            var level = meter.GetType().GetProperty("Level");
+            var seen = host.Ui(() =>
+            {
+                level.SetValue(meter, 0);
+                F<Button>(dialer, "m_cmdRecord").PerformClick();
+                Thread.Sleep(800);
+                return ((int)level.GetValue(meter), F<Control>(dialer, "m_cmdRecord").Enabled);
+            });
+            Assert.Equal((0, false), seen);
+            Wait(() => On("m_cmdRecord"));
+        }
+
         [Fact]
         public void ClosingDuringACallStopsItsTimers()
         {
