@@ -461,7 +461,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 					m_cmdHangUp.Enabled = false;
 					m_cmdTransfer.Enabled = false;
 					m_cmdHold.Enabled = false;
-					m_cmdHold.Text = "&Hold";
+					m_cmdHold.Text = "&" + LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdHold");
 					m_cmdNewCall.Enabled = false;
 
 					m_timerVolume.Enabled = false;
@@ -495,7 +495,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 					// hold
 					if(callInfo.CallState == PELDEBEX.Client.Phone.DeviceState.Enum.CallState.Connected)
 					{
-						m_cmdHold.Text = "&Hold";
+						m_cmdHold.Text = "&" + LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdHold");
 						m_cmdHold.Enabled = true;
 						if(string.IsNullOrEmpty(m_txtDialNumber.Text))
 							m_cmdDial.Enabled = false;

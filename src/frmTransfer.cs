@@ -110,11 +110,11 @@ namespace PELDEBEX.Client.Phone.Dialer
 			else
 			{
 				//Not in consult transfer mode yet.
-				m_cmdConsultTransfer.Text = "&Consult";
+				m_cmdConsultTransfer.Text = LanguageService.GetString(@"Form.Phone.Dailer.frmTransfer.m_cmdConsultTransfer");
 				// Consult and Direct both need a non-empty number.
 				m_cmdConsultTransfer.Enabled = m_txtDialNumber.Text.Length != 0;
 
-				m_cmdTransfer.Text = "&Direct";
+				m_cmdTransfer.Text = LanguageService.GetString(@"Form.Phone.Dailer.frmTransfer.m_cmdTransfer");
 				m_cmdTransfer.Enabled = m_txtDialNumber.Text.Length != 0;
 			}
 		}

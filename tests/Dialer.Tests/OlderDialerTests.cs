@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using PELDEBEX.Client.Framework.Business;
+using PELDEBEX.Client.Language;
 using PELDEBEX.Client.Phone.DeviceState;
 using PELDEBEX.Client.Phone.Dialer;
 using StandIn;
@@ -37,7 +38,11 @@ namespace Dialer.Tests
             device = (DeviceStandIn)typeof(DialerHost.Program).GetField("_device", Any).GetValue(null);
         }
 
-        public void Dispose() => host.Dispose();
+        public void Dispose()
+        {
+            LanguageService.Other = null;
+            host.Dispose();
+        }
 
         private static T F<T>(object o, string name) => (T)o.GetType().GetField(name, Any).GetValue(o);
         private void Click(object form, string button) => host.Ui(() => F<Button>(form, button).PerformClick());
@@ -130,6 +135,23 @@ namespace Dialer.Tests
             Assert.Equal((CallState.Holding, "Un&hold"), (call.CallState, Text(dialer, "m_cmdHold")));
             Click(dialer, "m_cmdHold");
             Assert.Equal((CallState.Connected, "&Hold"), (call.CallState, Text(dialer, "m_cmdHold")));
+        }
+
+        [Fact]
+        public void HoldsAndTransfersInAnotherLanguage()
+        {
+            LanguageService.Other = new Dictionary<string, string>
+            {
+                ["Form.Phone.Dialer.frmDialer.m_cmdHold"] = "Halten",
+                ["Form.Phone.Dailer.frmTransfer.m_cmdTransfer"] = "&Direkt",
+                ["Form.Phone.Dailer.frmTransfer.m_cmdConsultTransfer"] = "&Rückfrage",
+            };
+            var call = Connected();
+            Click(dialer, "m_cmdHold");
+            Assert.Equal(CallState.Holding, call.CallState);
+            var transfer = Modal<frmTransfer>(dialer, "m_cmdTransfer");
+            Type(transfer, "5");
+            Assert.Equal(("&Rückfrage", "&Direkt"), (Text(transfer, "m_cmdConsultTransfer"), Text(transfer, "m_cmdTransfer")));
         }
 
         [Fact]

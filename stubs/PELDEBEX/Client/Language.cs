@@ -1,6 +1,6 @@
 // Stand-in for the host's language service (PELDEBEX.Client.Language): English texts for the
-// readable keys the dialer's screens and messages show; any other key (opaque ids such as ID_...
-// and LNGN... among them) comes back as the key itself.
+// readable keys the dialer's screens and messages show, unless another language's text is set;
+// any other key (opaque ids such as ID_... and LNGN... among them) comes back as the key itself.
 using System;
 using System.Collections.Generic;
 
@@ -18,7 +18,11 @@ namespace PELDEBEX.Client.Language
 
         public static bool Enabled => true;
 
-        public static string GetString(string key) => Texts.TryGetValue(key, out var text) ? text : key;
+        /// <summary>Texts of another language, looked up before the English ones; null for English alone.</summary>
+        public static IDictionary<string, string> Other { get; set; }
+
+        public static string GetString(string key) =>
+            Other != null && Other.TryGetValue(key, out var other) ? other : Texts.TryGetValue(key, out var text) ? text : key;
         public static string GetString(string key, params object[] args) => string.Format(GetString(key), args);
         public static string GetString(LangKey key) => GetString(key.ToString());
         public static string GetString(LangKey key, object[] args) => GetString(key.ToString(), args);
