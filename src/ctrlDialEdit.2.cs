@@ -141,12 +141,13 @@ namespace PELDEBEX.Client.Phone.Dialer
                 else if (keyChar >= 'W' && keyChar <= 'Z' || keyChar >= 'w' && keyChar <= 'z') keyChar = '9';
                 else return;
                 // The mapped digit is sent in place of the letter. Marking the original event
-                // handled keeps the letter itself out of the box.
+                // handled keeps the letter itself out of the box. Handlers further down see the
+                // digit, not the typed letter, when SendKey passes it back through here.
                 this.SendKey(null, new KeyPressEventArgs(keyChar));
                 e.Handled = true;
-                // Handlers further down see the digit, not the typed letter.
-                base.OnKeyPress(new KeyPressEventArgs(keyChar));
             }
+            else
+                base.OnKeyPress(e);
             // Digits, '*' and '#' reach here unchanged and play their tone. Any other key falls
             // through the switch silently.
             playSound(keyChar);

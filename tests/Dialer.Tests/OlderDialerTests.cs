@@ -89,8 +89,10 @@ namespace Dialer.Tests
         public void SendsDigitsWithTheDialButtonAndTheKeypad()
         {
             var pad = Find<ctrlNumPad>(dialer);
+            var keys = new List<char>();
+            host.Ui(() => F<Control>(dialer, "m_txtDialNumber").KeyPress += (s, e) => keys.Add(e.KeyChar));
             Click(pad, "m_cmdNum7");
-            Assert.Equal("7", Text(dialer, "m_txtDialNumber"));   // no call: the keypad types
+            Assert.Equal(("7", "7"), (Text(dialer, "m_txtDialNumber"), string.Concat(keys)));   // no call: the keypad types
             var call = Connected();
             Type(dialer, "123");
             Click(dialer, "m_cmdDial");
