@@ -542,8 +542,9 @@ namespace PELDEBEX.Client.Phone.Dialer
             if (!Language.LanguageService.Enabled) return;
             m_lblCallNumberHelp.Text = Language.LanguageService.GetString("Form.Phone.Dailer.ctrlCallDisplay.m_lblCallNumberHelp");
             m_lblCallEntityHelp.Text = Language.LanguageService.GetString("Form.Phone.Dailer.ctrlCallDisplay.m_lblCallEntityHelp");
-            // UpdateCall overwrites this label with the From or To text on every call update.
-            m_lblCallNameHelp.Text = Language.LanguageService.GetString("Common.Label.From");
+            // UpdateCall overwrites this label with the From or To text on every call update; an
+            // outgoing call shown already keeps To.
+            m_lblCallNameHelp.Text = Language.LanguageService.GetString(m_callInfo != null && !m_callInfo.IfIncoming ? "Form.Phone.Dailer.ctrlCallDisplay.To" : "Common.Label.From");
             m_lblNoMatch.Text = Language.LanguageService.GetString("Form.Phone.Dailer.ctrlCallDisplay.NoMatch");
         }
         #endregion

@@ -1274,6 +1274,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 		private void m_txtDialNumber_TextChanged(object sender, EventArgs e)
 		{
 			m_timerClose.Enabled = false;
+			m_txtDialNumber.Tag = null;
 
 			SetButtons();
 		}
@@ -1496,8 +1497,8 @@ namespace PELDEBEX.Client.Phone.Dialer
 				// Dialing with no selected call takes the next free line and starts a new call.
 				// With a call selected, the text is sent as digits on that call.
 				DeviceState.Caller caller = DeviceState.DeviceState.GetCallerFromNumber(null, m_txtDialNumber.Text, false, false);
-                // The Tag holds an extension set by frmDialer_PhoneNumberSelected. It is not
-                // cleared here, so a later typed number can pick up an earlier selected extension.
+                // The Tag holds an extension set by frmDialer_PhoneNumberSelected. A change of the
+                // number clears it (m_txtDialNumber_TextChanged), so a typed number has none.
                 caller.Extension = (string)m_txtDialNumber.Tag;
                 DeviceState.DeviceState.FindCallerEntity(caller);
 
@@ -1803,7 +1804,9 @@ namespace PELDEBEX.Client.Phone.Dialer
             this.m_cmdAddressBook.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdAddressBook");
             this.m_cmdNumPad.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdNumPad");
             this.m_cmdTransfer.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdTransfer");
-            this.m_cmdHold.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdHold");
+            // A held call keeps Unhold, so the next press still unholds it.
+            if (SelectedCall == null || SelectedCall.CallInfo.CallState != PELDEBEX.Client.Phone.DeviceState.Enum.CallState.Holding)
+                this.m_cmdHold.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdHold");
             this.m_cmdConference.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdConference");
             this.m_cmdRedial.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdRedial");
             this.m_cmdHangUp.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdHangUp");

@@ -463,8 +463,12 @@ namespace PELDEBEX.Client.Phone.Dialer
 
 			// These keys are spelled "Dailer" while the next ones use "Dialer"; they are passed to
 			// the service exactly as written.
-			m_cmdTransfer.Text = LanguageService.GetString(@"Form.Phone.Dailer.frmTransfer.m_cmdTransfer");
-			m_cmdConsultTransfer.Text = LanguageService.GetString(@"Form.Phone.Dailer.frmTransfer.m_cmdConsultTransfer");
+			// While consulting, the buttons keep their Cancel and Complete captions.
+			if (!m_ifConsulting)
+			{
+				m_cmdTransfer.Text = LanguageService.GetString(@"Form.Phone.Dailer.frmTransfer.m_cmdTransfer");
+				m_cmdConsultTransfer.Text = LanguageService.GetString(@"Form.Phone.Dailer.frmTransfer.m_cmdConsultTransfer");
+			}
 			m_lnkAddressBook.Text = LanguageService.GetString(@"Form.Phone.Dialer.frmTransfer.m_lnkAddressBook");
 			m_lblNumber.Text = LanguageService.GetString(@"Form.Phone.Dialer.frmTransfer.m_lblNumber");
 			this.Text = LanguageService.GetString(@"Form.Phone.Dialer.frmTransfer.Title");
