@@ -142,6 +142,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 
 				// volume timer
 				m_timerVolume = new System.Timers.Timer(VolumeRefreshPeriod);
+				m_timerVolume.SynchronizingObject = this;
 
 				// speaker meter
 				m_ctrlSpeakerMeter.Minimum = 0;
@@ -460,7 +461,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 					m_cmdHangUp.Enabled = false;
 					m_cmdTransfer.Enabled = false;
 					m_cmdHold.Enabled = false;
-					m_cmdHold.Text = "&Hold";
+					m_cmdHold.Text = "&" + LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdHold");
 					m_cmdNewCall.Enabled = false;
 
 					m_timerVolume.Enabled = false;
@@ -494,7 +495,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 					// hold
 					if(callInfo.CallState == PELDEBEX.Client.Phone.DeviceState.Enum.CallState.Connected)
 					{
-						m_cmdHold.Text = "&Hold";
+						m_cmdHold.Text = "&" + LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdHold");
 						m_cmdHold.Enabled = true;
 						if(string.IsNullOrEmpty(m_txtDialNumber.Text))
 							m_cmdDial.Enabled = false;
@@ -626,6 +627,11 @@ namespace PELDEBEX.Client.Phone.Dialer
 					m_device.OnStateCallerId -= new PELDEBEX.Client.Phone.DeviceState.CallStateEventHandler(m_device_OnStateCallerId);
 					m_device.OnStateDeviceUpdated -= new PELDEBEX.Client.Phone.DeviceState.DeviceStateEventHandler(m_device_OnStateDeviceUpdated);
 				}
+
+				m_timerVolume.Dispose();
+				m_timerClose.Dispose();
+				if(sendDTMFTimer != null)
+					sendDTMFTimer.Dispose();
 
 				if (components != null)
 				{
@@ -1268,6 +1274,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 		private void m_txtDialNumber_TextChanged(object sender, EventArgs e)
 		{
 			m_timerClose.Enabled = false;
+			m_txtDialNumber.Tag = null;
 
 			SetButtons();
 		}
@@ -1451,8 +1458,10 @@ namespace PELDEBEX.Client.Phone.Dialer
 		private void m_device_OnStateDeviceUpdated(object sender, DeviceStatus newStatus)
 		{
 			// Any device status other than Ready makes the dialer unusable, so the user is told
-			// and the form closes.
-			if(newStatus != DeviceStatus.Ready)
+			// and the form closes, on the UI thread.
+			if(InvokeRequired)
+				BeginInvoke(new PELDEBEX.Client.Phone.DeviceState.DeviceStateEventHandler(m_device_OnStateDeviceUpdated), new object[]{sender, newStatus});
+			else if(newStatus != DeviceStatus.Ready)
 			{
 				PELDEBEXMessageBox.Show(this, LanguageService.GetString("Message.Phone.05"), LanguageService.GetString("Message.Phone.06"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				this.Close();
@@ -1488,8 +1497,8 @@ namespace PELDEBEX.Client.Phone.Dialer
 				// Dialing with no selected call takes the next free line and starts a new call.
 				// With a call selected, the text is sent as digits on that call.
 				DeviceState.Caller caller = DeviceState.DeviceState.GetCallerFromNumber(null, m_txtDialNumber.Text, false, false);
-                // The Tag holds an extension set by frmDialer_PhoneNumberSelected. It is not
-                // cleared here, so a later typed number can pick up an earlier selected extension.
+                // The Tag holds an extension set by frmDialer_PhoneNumberSelected. A change of the
+                // number clears it (m_txtDialNumber_TextChanged), so a typed number has none.
                 caller.Extension = (string)m_txtDialNumber.Tag;
                 DeviceState.DeviceState.FindCallerEntity(caller);
 
@@ -1630,6 +1639,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 			{
 				// timer for sending second key
 				sendDTMFTimer = new System.Timers.Timer(500.0);
+				sendDTMFTimer.SynchronizingObject = this;
 				sendDTMFTimer.Elapsed += new System.Timers.ElapsedEventHandler(m_sendDTMF_Elapsed);
 			}
 
@@ -1660,8 +1670,8 @@ namespace PELDEBEX.Client.Phone.Dialer
 
 			// send seconde key,
 			if(m_sendSecondDtmfKey == null) m_sendSecondDtmfKey = new System.Action(SendSecondDtmfKey);
-			// Timers fire on a thread-pool thread, so the device call is marshalled to the UI
-			// thread.
+			// The timer fires on the UI thread (its SynchronizingObject); the device call is
+			// queued after this handler.
 			BeginInvoke(m_sendSecondDtmfKey);
 
 			// enable button
@@ -1794,7 +1804,9 @@ namespace PELDEBEX.Client.Phone.Dialer
             this.m_cmdAddressBook.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdAddressBook");
             this.m_cmdNumPad.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdNumPad");
             this.m_cmdTransfer.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdTransfer");
-            this.m_cmdHold.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdHold");
+            // A held call keeps Unhold, so the next press still unholds it.
+            if (SelectedCall == null || SelectedCall.CallInfo.CallState != PELDEBEX.Client.Phone.DeviceState.Enum.CallState.Holding)
+                this.m_cmdHold.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdHold");
             this.m_cmdConference.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdConference");
             this.m_cmdRedial.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdRedial");
             this.m_cmdHangUp.Text = LanguageService.GetString("Form.Phone.Dialer.frmDialer.m_cmdHangUp");

@@ -110,11 +110,11 @@ namespace PELDEBEX.Client.Phone.Dialer
 			else
 			{
 				//Not in consult transfer mode yet.
-				m_cmdConsultTransfer.Text = "&Consult";
+				m_cmdConsultTransfer.Text = LanguageService.GetString(@"Form.Phone.Dailer.frmTransfer.m_cmdConsultTransfer");
 				// Consult and Direct both need a non-empty number.
 				m_cmdConsultTransfer.Enabled = m_txtDialNumber.Text.Length != 0;
 
-				m_cmdTransfer.Text = "&Direct";
+				m_cmdTransfer.Text = LanguageService.GetString(@"Form.Phone.Dailer.frmTransfer.m_cmdTransfer");
 				m_cmdTransfer.Enabled = m_txtDialNumber.Text.Length != 0;
 			}
 		}
@@ -463,8 +463,12 @@ namespace PELDEBEX.Client.Phone.Dialer
 
 			// These keys are spelled "Dailer" while the next ones use "Dialer"; they are passed to
 			// the service exactly as written.
-			m_cmdTransfer.Text = LanguageService.GetString(@"Form.Phone.Dailer.frmTransfer.m_cmdTransfer");
-			m_cmdConsultTransfer.Text = LanguageService.GetString(@"Form.Phone.Dailer.frmTransfer.m_cmdConsultTransfer");
+			// While consulting, the buttons keep their Cancel and Complete captions.
+			if (!m_ifConsulting)
+			{
+				m_cmdTransfer.Text = LanguageService.GetString(@"Form.Phone.Dailer.frmTransfer.m_cmdTransfer");
+				m_cmdConsultTransfer.Text = LanguageService.GetString(@"Form.Phone.Dailer.frmTransfer.m_cmdConsultTransfer");
+			}
 			m_lnkAddressBook.Text = LanguageService.GetString(@"Form.Phone.Dialer.frmTransfer.m_lnkAddressBook");
 			m_lblNumber.Text = LanguageService.GetString(@"Form.Phone.Dialer.frmTransfer.m_lblNumber");
 			this.Text = LanguageService.GetString(@"Form.Phone.Dialer.frmTransfer.Title");

@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using PELDEBEX.Client.Framework.Business;
+using PELDEBEX.Client.Language;
 using PELDEBEX.Client.Phone.DeviceState;
 using PELDEBEX.Client.Phone.Dialer;
 using StandIn;
@@ -37,7 +38,11 @@ namespace Dialer.Tests
             device = (DeviceStandIn)typeof(DialerHost.Program).GetField("_device", Any).GetValue(null);
         }
 
-        public void Dispose() => host.Dispose();
+        public void Dispose()
+        {
+            LanguageService.Other = null;
+            host.Dispose();
+        }
 
         private static T F<T>(object o, string name) => (T)o.GetType().GetField(name, Any).GetValue(o);
         private void Click(object form, string button) => host.Ui(() => F<Button>(form, button).PerformClick());
@@ -84,8 +89,10 @@ namespace Dialer.Tests
         public void SendsDigitsWithTheDialButtonAndTheKeypad()
         {
             var pad = Find<ctrlNumPad>(dialer);
+            var keys = new List<char>();
+            host.Ui(() => F<Control>(dialer, "m_txtDialNumber").KeyPress += (s, e) => keys.Add(e.KeyChar));
             Click(pad, "m_cmdNum7");
-            Assert.Equal("7", Text(dialer, "m_txtDialNumber"));   // no call: the keypad types
+            Assert.Equal(("7", "7"), (Text(dialer, "m_txtDialNumber"), string.Concat(keys)));   // no call: the keypad types
             var call = Connected();
             Type(dialer, "123");
             Click(dialer, "m_cmdDial");
@@ -130,6 +137,23 @@ namespace Dialer.Tests
             Assert.Equal((CallState.Holding, "Un&hold"), (call.CallState, Text(dialer, "m_cmdHold")));
             Click(dialer, "m_cmdHold");
             Assert.Equal((CallState.Connected, "&Hold"), (call.CallState, Text(dialer, "m_cmdHold")));
+        }
+
+        [Fact]
+        public void HoldsAndTransfersInAnotherLanguage()
+        {
+            LanguageService.Other = new Dictionary<string, string>
+            {
+                ["Form.Phone.Dialer.frmDialer.m_cmdHold"] = "Halten",
+                ["Form.Phone.Dailer.frmTransfer.m_cmdTransfer"] = "&Direkt",
+                ["Form.Phone.Dailer.frmTransfer.m_cmdConsultTransfer"] = "&Rückfrage",
+            };
+            var call = Connected();
+            Click(dialer, "m_cmdHold");
+            Assert.Equal(CallState.Holding, call.CallState);
+            var transfer = Modal<frmTransfer>(dialer, "m_cmdTransfer");
+            Type(transfer, "5");
+            Assert.Equal(("&Rückfrage", "&Direkt"), (Text(transfer, "m_cmdConsultTransfer"), Text(transfer, "m_cmdTransfer")));
         }
 
         [Fact]
@@ -239,6 +263,35 @@ namespace Dialer.Tests
             Wait(() => Level(meter) > 0);
         }
 
+        /// <summary>While the UI thread is busy, the level and record timers wait for it: they touch no control from their own threads.</summary>
+        [Fact]
+        public void TimersLeaveTheControlsToTheUiThread()
+        {
+            Connected();
+            var meter = host.Ui(() => F<Control>(dialer, "m_ctrlSpeakerMeter"));
+            var level = meter.GetType().GetProperty("Level");
+            var seen = host.Ui(() =>
+            {
+                level.SetValue(meter, 0);
+                F<Button>(dialer, "m_cmdRecord").PerformClick();
+                Thread.Sleep(800);
+                return ((int)level.GetValue(meter), F<Control>(dialer, "m_cmdRecord").Enabled);
+            });
+            Assert.Equal((0, false), seen);
+            Wait(() => On("m_cmdRecord"));
+        }
+
+        [Fact]
+        public void ClosingDuringACallStopsItsTimers()
+        {
+            Connected();
+            var display = Find<ctrlCallDisplay>(dialer);
+            Click(dialer, "m_cmdClose");
+            Assert.True(Closed);
+            Assert.False(F<System.Timers.Timer>(dialer, "m_timerVolume").Enabled);
+            Assert.False(F<System.Timers.Timer>(display, "m_timerDuration").Enabled);
+        }
+
         [Fact]
         public void RedialPutsTheLastNumberBackAndClearEmptiesIt()
         {
@@ -282,9 +335,27 @@ namespace Dialer.Tests
         }
 
         [Fact]
-        public void ClosesWhenTheDeviceLeavesReady()
+        public void AClosedHistoryPanelLeavesTheHistory()
         {
-            DismissMessageBox(() => device.SetDeviceStatus(DeviceStatus.NotReady));
+            Click(dialer, "m_cmdDialed");
+            var history = Find<ctrlHistory>(host.Ui(() => F<Control>(dialer, "m_pnlDialed")));
+            Click(dialer, "m_cmdClose");
+            device.Dial(1, DeviceState.GetCallerFromNumber(null, "5550200", false, false));   // the history lives on and records a call
+            Assert.Equal("Dialed calls (0)", host.Ui(() => F<Control>(history, "m_lblTitle").Text));
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ClosesWhenTheDeviceLeavesReady(bool deviceThread)
+        {
+            var box = Modal(() =>
+            {
+                if (deviceThread) ThreadPool.QueueUserWorkItem(_ => device.SetDeviceStatus(DeviceStatus.NotReady));
+                else device.SetDeviceStatus(DeviceStatus.NotReady);
+            }, f => f.GetType().Name.Contains("MessageBox"));
+            Assert.False(host.Ui(() => box.InvokeRequired));      // the message shows on the dialer's thread
+            host.Ui(box.Close);
             Wait(() => Closed);
         }
 
