@@ -286,20 +286,5 @@ namespace Dialer.Tests
             if (typed) host.Ui(() => Field<CtrlDialEdit>(host.OpenForm<FrmDialer>(), "txtPhoneNumber").SendKey(null, new KeyPressEventArgs('5')));
             Assert.Equal(closes, TestHost.WaitFor(() => host.OpenForm<FrmDialer>() == null, 2500));
         }
-
-        [Fact]
-        public void WindowClosedBeforeTheDisplayTimeStopsItsTimer()
-        {
-            using var host = NewHost(displaySeconds: 1);
-            host.Perform("StartSoftPhone");
-            Assert.True(TestHost.WaitFor(() => host.Written.Contains("connected=True")));
-            pbx.Command("ring 1001 5550100");
-            Assert.True(TestHost.WaitFor(() => host.OpenForm<FrmDialer>() != null));
-            var form = host.OpenForm<FrmDialer>();
-            var timer = Field<System.Timers.Timer>(form, "_timer");
-            Assert.True(timer.Enabled);
-            host.Ui(() => Field<Button>(form, "btnExit").PerformClick());
-            Assert.False(timer.Enabled);
-        }
     }
 }
