@@ -19,12 +19,8 @@ namespace Dialer.Tests
             (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 
         /// <summary>Performs the host's FrmAddressBook argument (a modal dialog) and waits for the dialog.</summary>
-        private static FrmAddressBook Open(TestHost host)
-        {
-            host.MainForm.BeginInvoke(new Action(() => DialerHost.Program.Perform("FrmAddressBook")));
-            Assert.True(TestHost.WaitFor(() => host.OpenForm<FrmAddressBook>() != null), "the dialog did not open");
-            return host.OpenForm<FrmAddressBook>();
-        }
+        private static FrmAddressBook Open(TestHost host) =>
+            (FrmAddressBook)host.Modal(() => DialerHost.Program.Perform("FrmAddressBook"), f => f is FrmAddressBook);
 
         /// <summary>The entity-search module's record list, inside the dialog's module panel.</summary>
         private static ListBox Records(FrmAddressBook form) =>
@@ -97,13 +93,8 @@ namespace Dialer.Tests
             var form = Open(host);
             PELDEBEXMessageBox.LastMessage = null;
             // The message box is modal, so the pick is posted rather than waited for.
-            host.MainForm.BeginInvoke(new Action(() => Pick(Records(form), Acme)));
-            Assert.True(TestHost.WaitFor(() => PELDEBEXMessageBox.LastMessage != null), "no message shown");
+            var box = host.Modal(() => Pick(Records(form), Acme), f => f.GetType().Name == "MessageBoxForm");
             Assert.Equal("LNGN49", PELDEBEXMessageBox.LastMessage);
-
-            Form box = null;
-            Assert.True(TestHost.WaitFor(() => (box = host.Ui(() => Application.OpenForms.Cast<Form>()
-                .FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"))) != null), "no message box open");
             host.Ui(() => box.Close());
             Assert.Empty(host.Ui(() => Numbers(form)));
             Assert.False(host.Ui(() => OkEnabled(form)));

@@ -173,9 +173,7 @@ namespace Dialer.Tests
             Assert.True(TestHost.WaitFor(() => CallRows(host, form).Count == 1));
             var link = Field<LinkLabel>(CallRows(host, form)[0], "LinkEntity");
             Assert.Equal("Hidden Person", host.Ui(() => link.Text));
-            host.MainForm.BeginInvoke(new Action(() => Raise(link, "OnClick", EventArgs.Empty)));
-            Form message = null;
-            Assert.True(TestHost.WaitFor(() => (message = host.Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "No permission"))) != null));
+            var message = host.Modal(() => Raise(link, "OnClick", EventArgs.Empty), f => f.Text == "No permission");
             host.Ui(() => message.Close());
             Assert.DoesNotContain("CrmList SelectItem", host.Written);
         }
@@ -263,9 +261,7 @@ namespace Dialer.Tests
         {
             using var host = NewHost(edit: d => d.SoftPhone.Enable = false);
             var done = false;
-            host.MainForm.BeginInvoke(new Action(() => { DialerHost.Program.Perform("ShowFrmDialer_Other=5550100"); done = true; }));
-            Form box = null;
-            Assert.True(TestHost.WaitFor(() => (box = host.Ui(() => Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name.Contains("MessageBox")))) != null));
+            var box = host.Modal(() => { DialerHost.Program.Perform("ShowFrmDialer_Other=5550100"); done = true; }, f => f.GetType().Name.Contains("MessageBox"));
             Assert.Equal("Softphone開啟失敗!", PELDEBEXMessageBox.LastMessage);
             host.Ui(() => box.Close());
             Assert.True(TestHost.WaitFor(() => done, 3000), "a second error came: " + PELDEBEXMessageBox.LastMessage);

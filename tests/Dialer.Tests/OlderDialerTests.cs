@@ -56,13 +56,7 @@ namespace Dialer.Tests
         private bool Closed => host.Ui(() => dialer.IsDisposed);
 
         /// <summary>Opens a modal dialog (or message box) from the UI thread; gives it once shown.</summary>
-        private Form Modal(Action open, Func<Form, bool> which)
-        {
-            host.MainForm.BeginInvoke(open);
-            Form form = null;
-            Wait(() => (form = host.Ui(() => Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && which(f)))) != null);
-            return form;
-        }
+        private Form Modal(Action open, Func<Form, bool> which) => host.Modal(open, which, 6000);
         private T Modal<T>(object owner, string button) where T : Form => (T)Modal(() => F<Button>(owner, button).PerformClick(), f => f is T);
         private void DismissMessageBox(Action open) { var box = Modal(open, f => f.GetType().Name.Contains("MessageBox")); host.Ui(box.Close); }
 

@@ -52,6 +52,15 @@ namespace Dialer.Tests
         /// <summary>The open form of that type, found on the UI thread.</summary>
         public T OpenForm<T>() where T : Form => Ui(() => Application.OpenForms.OfType<T>().LastOrDefault());
 
+        /// <summary>Posts an action that opens a modal dialog (or message box) to the UI thread; gives the form that matches once shown.</summary>
+        public Form Modal(Action open, Func<Form, bool> which, int ms = 15000)
+        {
+            _mainForm.BeginInvoke(open);
+            Form form = null;
+            Assert.True(WaitFor(() => (form = Ui(() => Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && which(f)))) != null, ms), "the dialog did not open");
+            return form;
+        }
+
         public static bool WaitFor(Func<bool> condition, int ms = 15000)
         {
             var sw = Stopwatch.StartNew();
