@@ -26,10 +26,10 @@ namespace PELDEBEX.Client.Phone.Dialer
         public event EventHandler OnFocused;
 
         private readonly IContainer components = null;
-        private Label dateLabel;
+        private Label timeLabel;
         private Label infoLabel;
         private LinkLabel LabelPhoneNumber;
-        private Label OutGoingInfoLabel;
+        private Label dateLabel;
         private PictureBox phoneDirectionPictureBox;
 
         public CtrlCallSimple()
@@ -91,10 +91,8 @@ namespace PELDEBEX.Client.Phone.Dialer
             else
                 phoneDirectionPictureBox.Image = ControlIconList.ImageList.Images[ControlIconList.CallOutgoing];
 
-            // The date goes into OutGoingInfoLabel and the time into dateLabel, despite their
-            // names and designer sample texts.
-            OutGoingInfoLabel.Text = callInfo.DateTime.ToLocalTime().ToShortDateString();
-            dateLabel.Text = callInfo.DateTime.ToLocalTime().ToShortTimeString();
+            dateLabel.Text = callInfo.DateTime.ToLocalTime().ToShortDateString();
+            timeLabel.Text = callInfo.DateTime.ToLocalTime().ToShortTimeString();
         }
 
         private void CtrlCallSimple_MouseDown(object sender, MouseEventArgs e)
@@ -143,23 +141,23 @@ namespace PELDEBEX.Client.Phone.Dialer
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CtrlCallSimple));
-            this.dateLabel = new Label();
+            this.timeLabel = new Label();
             this.infoLabel = new Label();
-            this.OutGoingInfoLabel = new Label();
+            this.dateLabel = new Label();
             this.phoneDirectionPictureBox = new PictureBox();
             this.LabelPhoneNumber = new LinkLabel();
             ((System.ComponentModel.ISupportInitialize)(this.phoneDirectionPictureBox)).BeginInit();
             this.SuspendLayout();
             // 
-            // dateLabel
+            // timeLabel
             // 
-            this.dateLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.dateLabel.Location = new System.Drawing.Point(210, 20);
-            this.dateLabel.Name = "dateLabel";
-            this.dateLabel.Size = new System.Drawing.Size(58, 12);
-            this.dateLabel.TabIndex = 8;
-            this.dateLabel.Text = "2000-10-10";
-            this.dateLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.timeLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.timeLabel.Location = new System.Drawing.Point(210, 20);
+            this.timeLabel.Name = "timeLabel";
+            this.timeLabel.Size = new System.Drawing.Size(58, 12);
+            this.timeLabel.TabIndex = 8;
+            this.timeLabel.Text = "2000-10-10";
+            this.timeLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // infoLabel
             // 
@@ -172,15 +170,15 @@ namespace PELDEBEX.Client.Phone.Dialer
             this.infoLabel.Text = "-";
             this.infoLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
-            // OutGoingInfoLabel
+            // dateLabel
             // 
-            this.OutGoingInfoLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.OutGoingInfoLabel.Location = new System.Drawing.Point(126, 20);
-            this.OutGoingInfoLabel.Name = "OutGoingInfoLabel";
-            this.OutGoingInfoLabel.Size = new System.Drawing.Size(78, 12);
-            this.OutGoingInfoLabel.TabIndex = 9;
-            this.OutGoingInfoLabel.Text = "14:56";
-            this.OutGoingInfoLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.dateLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.dateLabel.Location = new System.Drawing.Point(126, 20);
+            this.dateLabel.Name = "dateLabel";
+            this.dateLabel.Size = new System.Drawing.Size(78, 12);
+            this.dateLabel.TabIndex = 9;
+            this.dateLabel.Text = "14:56";
+            this.dateLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             // 
             // phoneDirectionPictureBox
             // 
@@ -210,8 +208,8 @@ namespace PELDEBEX.Client.Phone.Dialer
             this.Appearance.Options.UseBackColor = true;
             this.Appearance.Options.UseFont = true;
             this.Controls.Add(this.phoneDirectionPictureBox);
-            this.Controls.Add(this.OutGoingInfoLabel);
             this.Controls.Add(this.dateLabel);
+            this.Controls.Add(this.timeLabel);
             this.Controls.Add(this.LabelPhoneNumber);
             this.Controls.Add(this.infoLabel);
             this.LookAndFeel.UseDefaultLookAndFeel = false;

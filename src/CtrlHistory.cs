@@ -20,7 +20,7 @@ namespace PELDEBEX.Client.Phone.Dialer
         private CallHistoryType _callHistoryType;
         private PanelControl _selectedPanel;
         private IList<CallInfo> _callInfos;
-        private Action<CallInfo> _dialedCallReceived;
+        private Action<CallInfo> _processCallReceived;
 
         /// <summary>
         /// 전화번호 선택 이벤트
@@ -34,11 +34,11 @@ namespace PELDEBEX.Client.Phone.Dialer
         public CtrlHistory()
         {
             InitializeComponent();
-            InitializeComponent2();
+            InitializeControls();
             InitializeEvent();
         }
 
-        private void InitializeComponent2()
+        private void InitializeControls()
         {
             SuspendLayout();
 
@@ -100,11 +100,11 @@ namespace PELDEBEX.Client.Phone.Dialer
             // not inserted ahead of the list. Dispose unsubscribes under the same type checks.
             if (_callHistoryType == CallHistoryType.Dialed)
             {
-                _callLogService.NewDialedCallEvent += DialedCallReceived;
+                _callLogService.NewDialedCallEvent += CallInfoReceived;
             }
             else if (_callHistoryType == CallHistoryType.Received) // 부재중은 미리 받아 오기 때문에 계산하지 않음
             {
-                _callLogService.NewReceivedCallInfoEvent += DialedCallReceived;
+                _callLogService.NewReceivedCallInfoEvent += CallInfoReceived;
             }
         }
 
@@ -215,7 +215,7 @@ namespace PELDEBEX.Client.Phone.Dialer
         /// DB에서 통화 정보 수신 시 이벤트 핸들러
         /// </summary>
         /// <param name="info">통신이력 객체</param>
-        private void DialedCallReceived(CallInfo info)
+        private void CallInfoReceived(CallInfo info)
         {
             // The service may raise its event on a worker thread; controls must be created and
             // added on the UI thread. Invoke is synchronous, so the service thread waits until the
@@ -223,12 +223,12 @@ namespace PELDEBEX.Client.Phone.Dialer
             if (InvokeRequired)
             {
                 // The delegate is created once and reused for every marshalled call.
-                if (_dialedCallReceived == null)
+                if (_processCallReceived == null)
                 {
-                    _dialedCallReceived = ProcessCallReceived;
+                    _processCallReceived = ProcessCallReceived;
                 }
 
-                Invoke(_dialedCallReceived, info);
+                Invoke(_processCallReceived, info);
             }
             else
             {
@@ -328,11 +328,11 @@ namespace PELDEBEX.Client.Phone.Dialer
                 {
                     if (_callHistoryType == CallHistoryType.Dialed)
                     {
-                        _callLogService.NewDialedCallEvent -= DialedCallReceived;
+                        _callLogService.NewDialedCallEvent -= CallInfoReceived;
                     }
                     else if (_callHistoryType == CallHistoryType.Received) // 부재중은 미리 받아 오기 때문에 계산하지 않음
                     {
-                        _callLogService.NewReceivedCallInfoEvent -= DialedCallReceived;
+                        _callLogService.NewReceivedCallInfoEvent -= CallInfoReceived;
                     }
                 }
                 components?.Dispose();

@@ -72,14 +72,14 @@ namespace PELDEBEX.Client.Phone.Dialer {
 		/// Clears once the event is the hosted module's, so any event of it that is rejected below
 		/// leaves an empty list and a disabled Select button. Always returns null.
 		/// </summary>
-		private EventArgs OnSelectedEntityChange(string e, object m, EventArgs o) {
+		private EventArgs OnSelectedEntityChange(string key, object sender, EventArgs e) {
 			// Ignores events raised by modules other than the one hosted here.
-			if (m != this.module) {
+			if (sender != this.module) {
 				return null;
 			}
 			ClearSelection();
 
-			MultiEntityArgs args = (MultiEntityArgs)o;
+			MultiEntityArgs args = (MultiEntityArgs)e;
 			if (args.Entities.Count == 0) {
 				return null;
 			}
@@ -109,9 +109,9 @@ namespace PELDEBEX.Client.Phone.Dialer {
 		/// ClearSelection ran just before.
 		/// </summary>
 		private void LoadPhoneNumbers(Entity entity) {
-			IList<PhoneNumber> collection;
+			IList<PhoneNumber> phoneNumbers;
 			try {
-				collection = server.PhoneNumberDB.ReadAll(entity);
+				phoneNumbers = server.PhoneNumberDB.ReadAll(entity);
 			}
 			catch (Exception ex) {
 				logger.LogError(ex, "Retrieving the phone numbers for the newly selected entity in the group window.");
@@ -122,10 +122,10 @@ namespace PELDEBEX.Client.Phone.Dialer {
 
 			// A number is skipped when its label contains "INACTIVE" in any casing. For example,
 			// "Office (inactive)" is hidden but "Office" is listed.
-			for (int i = 0; i < collection.Count; i++) {
-				if (collection[i].Label.IndexOf("INACTIVE", StringComparison.OrdinalIgnoreCase) == -1) {
-					NumberHelper h = new NumberHelper(collection[i]);
-					lstPhoneNumbers.Items.Add(h);
+			for (int i = 0; i < phoneNumbers.Count; i++) {
+				if (phoneNumbers[i].Label.IndexOf("INACTIVE", StringComparison.OrdinalIgnoreCase) == -1) {
+					NumberHelper numberHelper = new NumberHelper(phoneNumbers[i]);
+					lstPhoneNumbers.Items.Add(numberHelper);
 				}
 			}
 			// The first number is preselected, so pressing Enter (the AcceptButton) can confirm at

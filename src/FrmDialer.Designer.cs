@@ -19,7 +19,7 @@ namespace PELDEBEX.Client.Phone.Dialer
                 _timer?.Dispose();
                 if (_softPhoneWrapper != null)
                 {
-                    _softPhoneWrapper.SoftPhoneDisposed -= Webphone_WebphoneDisposed;
+                    _softPhoneWrapper.SoftPhoneDisposed -= SoftPhoneWrapper_SoftPhoneDisposed;
                 }
             }
             base.Dispose(disposing);

@@ -104,8 +104,8 @@ namespace PELDEBEX.Client.Phone.Dialer
             btnClose.Click += BtnClose_Click;
             btnExit.Click += BtnExit_Click;
             btnKeepTop.CheckedChanged += BtnKeepTop_CheckedChanged;
-            txtPhoneNumber.TextChanged += CtrlPhoneEdit1_TextChanged;
-            txtPhoneNumber.KeyDown += CtrlPhoneEdit1_KeyDown;
+            txtPhoneNumber.TextChanged += TxtPhoneNumber_TextChanged;
+            txtPhoneNumber.KeyDown += TxtPhoneNumber_KeyDown;
             btnCall.Click += BtnCall_Click;
             ctrlNumPad1.NumPadKeyPressed += CtrlNumPad1_NumPadKeyPressed;
             ctrlAddressBook1.PhoneNumberSelected += OnPhoneNumberSelected;
@@ -131,7 +131,7 @@ namespace PELDEBEX.Client.Phone.Dialer
                 // Blocks the UI thread on the async open; a failure lands in the catch below as
                 // the thrown exception.
                 var wrapper = _softPhoneService.Open().Result;
-                wrapper.SoftPhoneDisposed += Webphone_WebphoneDisposed;
+                wrapper.SoftPhoneDisposed += SoftPhoneWrapper_SoftPhoneDisposed;
                 _softPhoneWrapper = wrapper;
             }
             catch (Exception ex)
@@ -226,7 +226,7 @@ namespace PELDEBEX.Client.Phone.Dialer
             }
         }
 
-        private void CtrlPhoneEdit1_KeyDown(object? sender, KeyEventArgs e)
+        private void TxtPhoneNumber_KeyDown(object? sender, KeyEventArgs e)
         {
             // Enter dials only while the call button is enabled, that is while the number is not
             // empty.
@@ -236,7 +236,7 @@ namespace PELDEBEX.Client.Phone.Dialer
             }
         }
 
-        private void CtrlPhoneEdit1_TextChanged(object? sender, EventArgs e)
+        private void TxtPhoneNumber_TextChanged(object? sender, EventArgs e)
         {
             if (_timer != null) _timer.Enabled = false;
             BtnHangupStatus();
@@ -257,7 +257,7 @@ namespace PELDEBEX.Client.Phone.Dialer
             TopMost = btnKeepTop.Checked;
         }
 
-        private void Webphone_WebphoneDisposed(object? sender, EventArgs e)
+        private void SoftPhoneWrapper_SoftPhoneDisposed(object? sender, EventArgs e)
         {
             Close();
         }
@@ -291,7 +291,7 @@ namespace PELDEBEX.Client.Phone.Dialer
         {
             _timer!.Enabled = false;
             if (_onTimeOutHandler == null)
-                _onTimeOutHandler = new OnTimeOutHandler(ClosePhoteTalkBoxProxy);
+                _onTimeOutHandler = new OnTimeOutHandler(ClosePhoneTalkBoxProxy);
             if (InvokeRequired)
             {
                 Invoke(_onTimeOutHandler);
@@ -300,7 +300,7 @@ namespace PELDEBEX.Client.Phone.Dialer
             ClosePhoneTalkBox();
         }
 
-        private void ClosePhoteTalkBoxProxy()
+        private void ClosePhoneTalkBoxProxy()
         {
             ClosePhoneTalkBox();
         }
@@ -378,10 +378,10 @@ namespace PELDEBEX.Client.Phone.Dialer
 
                 // The list is shown newest first, so callInfos is reversed before row i is filled
                 // from item i.
-                var reversePhones = callInfos.Reverse().ToList();
-                for (int i = 0; i < reversePhones.Count; i++)
+                var reversedCallInfos = callInfos.Reverse().ToList();
+                for (int i = 0; i < reversedCallInfos.Count; i++)
                 {
-                    var callInfo = reversePhones[i];
+                    var callInfo = reversedCallInfos[i];
                     if (lsCallDisplays.Controls[i] is CtrlCallingDisplay callDisplay)
                     {
                         callDisplay.Update(callInfo);

@@ -87,12 +87,12 @@ namespace PELDEBEX.Client.Phone.Dialer
                 {
                     // A stored value that parses to null makes Contains throw; the catch only logs
                     // it, so the defaults below are not applied in that case.
-                    var oldSetting = JsonUtils.FromJson<List<SoftPhoneExtensionStatus>>(setting.Value, null);
+                    var savedStatuses = JsonUtils.FromJson<List<SoftPhoneExtensionStatus>>(setting.Value, null);
                     // Items are only switched on, never off, so anything missing from the saved
                     // list keeps its designer state.
-                    if (oldSetting.Contains(SoftPhoneExtensionStatus.OK)) mnuToolbarFilterOK.Checked = true;
-                    if (oldSetting.Contains(SoftPhoneExtensionStatus.Busy)) mnuToolbarFilterBusy.Checked = true;
-                    if (oldSetting.Contains(SoftPhoneExtensionStatus.Unknown)) mnuToolbarFilterUnknown.Checked = true;
+                    if (savedStatuses.Contains(SoftPhoneExtensionStatus.OK)) mnuToolbarFilterOK.Checked = true;
+                    if (savedStatuses.Contains(SoftPhoneExtensionStatus.Busy)) mnuToolbarFilterBusy.Checked = true;
+                    if (savedStatuses.Contains(SoftPhoneExtensionStatus.Unknown)) mnuToolbarFilterUnknown.Checked = true;
                 }
                 else
                 {
@@ -123,13 +123,13 @@ namespace PELDEBEX.Client.Phone.Dialer
 
             try
             {
-                var statusFilters = new ServerCluster.Server.UserSetting
+                var userSetting = new ServerCluster.Server.UserSetting
                 {
                     UserId = Global.Global.LoginUserId,
                     Key = "FrmExtension_StatusFilters",
                     Value = JsonUtils.ToJson(newSetting, null)
                 };
-                ServerProvider.Server.UserSettingDB.SaveOrUpdate(statusFilters);
+                ServerProvider.Server.UserSettingDB.SaveOrUpdate(userSetting);
             }
             catch (Exception ex)
             {

@@ -23,7 +23,7 @@ namespace PELDEBEX.Client.Phone.Dialer.Panels
 
         private IList<SoftPhoneExtensionStatus> filterStatuses;
 
-        private Action EvaluateStatusChane;
+        private Action EvaluateStatusChange;
 
         #endregion
 
@@ -106,13 +106,13 @@ namespace PELDEBEX.Client.Phone.Dialer.Panels
             switch (extension.Status)
             {
                 case SoftPhoneExtensionStatus.OK:
-                    e.Info = new ToolTipControlInfo((object)"测试", LanguageService.GetString(LanguageItems.ExtensionStatusOKToolTip));
+                    e.Info = new ToolTipControlInfo("测试", LanguageService.GetString(LanguageItems.ExtensionStatusOKToolTip));
                     break;
                 case SoftPhoneExtensionStatus.Busy:
-                    e.Info = new ToolTipControlInfo((object)"测试2", LanguageService.GetString(LanguageItems.ExtensionStatusBusyToolTip));
+                    e.Info = new ToolTipControlInfo("测试2", LanguageService.GetString(LanguageItems.ExtensionStatusBusyToolTip));
                     break;
                 case SoftPhoneExtensionStatus.Unknown:
-                    e.Info = new ToolTipControlInfo((object)"测试3", LanguageService.GetString(LanguageItems.ExtensionStatusUnknownToolTip));
+                    e.Info = new ToolTipControlInfo("测试3", LanguageService.GetString(LanguageItems.ExtensionStatusUnknownToolTip));
                     break;
                 default:
                     break;
@@ -121,12 +121,12 @@ namespace PELDEBEX.Client.Phone.Dialer.Panels
             return;
         }
 
-        private bool FilterForStatus(SoftPhoneExtensionStatusInfo x)
+        private bool FilterForStatus(SoftPhoneExtensionStatusInfo statusInfo)
         {
             // An empty filter list matches no status, so the grid shows no rows. A null assignment
             // to StatusFilters becomes an empty list, which hides everything rather than showing
             // all.
-            return this.filterStatuses.Contains(x.Status);
+            return this.filterStatuses.Contains(statusInfo.Status);
         }
 
         private void CtrlExtension_Load(object sender, EventArgs e)
@@ -192,18 +192,18 @@ namespace PELDEBEX.Client.Phone.Dialer.Panels
             }
         }
 
-        private void OnStatusChanged(SoftPhoneExtensionStatusInfo obj)
+        private void OnStatusChanged(SoftPhoneExtensionStatusInfo statusInfo)
         {
-            if (this.EvaluateStatusChane == null)
+            if (this.EvaluateStatusChange == null)
             {
-                this.EvaluateStatusChane = this.UpdateExtensionsStatus;
+                this.EvaluateStatusChange = this.UpdateExtensionsStatus;
             }
 
             if (this.InvokeRequired)
             {
                 // Invoke blocks the raising thread until the grid has been rebuilt on the UI
                 // thread. The delegate is created once and then reused for every change.
-                this.Invoke(this.EvaluateStatusChane);
+                this.Invoke(this.EvaluateStatusChange);
             }
             else
             {
