@@ -33,17 +33,17 @@ public class CallLogService : ICallLogService
     /// Without an explicit folder, the logs go under the telephony path. Both lists are loaded
     /// here, so construction blocks on file reads.
     /// </summary>
-    public CallLogService(ISoftPhoneStatusService softPhoneStatusService, string logDicPath = null)
+    public CallLogService(ISoftPhoneStatusService softPhoneStatusService, string logDirectoryPath = null)
     {
         softPhoneStatusService.NewSoftPhoneCreatedEvent += SetSoftPhone;
 
-        if (string.IsNullOrWhiteSpace(logDicPath))
+        if (string.IsNullOrWhiteSpace(logDirectoryPath))
         {
-            logDicPath = Path.Combine(Global.Global.TelephonyPath, 0.Translate());
+            logDirectoryPath = Path.Combine(Global.Global.TelephonyPath, 0.Translate());
         }
 
-        dialedCallInfosFilePath = Path.Combine(logDicPath, "dialedCallInfos.json".Translate());
-        receivedCallInfosFilePath = Path.Combine(logDicPath, "receivedCallInfos.json".Translate());
+        dialedCallInfosFilePath = Path.Combine(logDirectoryPath, "dialedCallInfos.json".Translate());
+        receivedCallInfosFilePath = Path.Combine(logDirectoryPath, "receivedCallInfos.json".Translate());
 
         TryInitCallInfos();
     }
@@ -84,7 +84,7 @@ public class CallLogService : ICallLogService
         // call even when the file is stale.
         try
         {
-            await SaveDialedCallInfo(dialedCallInfos, dialedCallInfosFilePath);
+            await SaveCallInfosToFile(dialedCallInfos, dialedCallInfosFilePath);
         }
         catch (Exception ex)
         {
@@ -104,7 +104,7 @@ public class CallLogService : ICallLogService
 
         try
         {
-            await SaveDialedCallInfo(receivedCallInfos, receivedCallInfosFilePath);
+            await SaveCallInfosToFile(receivedCallInfos, receivedCallInfosFilePath);
         }
         catch (Exception ex)
         {
@@ -168,7 +168,7 @@ public class CallLogService : ICallLogService
         return callInfos;
     }
 
-    private async Task SaveDialedCallInfo(IList<CallInfo> callInfos, string filePath)
+    private async Task SaveCallInfosToFile(IList<CallInfo> callInfos, string filePath)
     {
         Disk.SafeCreateDirectory(Path.GetDirectoryName(filePath));
         await Task.CompletedTask;

@@ -90,7 +90,7 @@ public class DialerService : IDialerService
         // form opened here is then marked to close on hangup.
         if (PELDEBEX.Client.Config.SoftPhoneConfig.InstanceOf().ShowPhoneDialerWhenIncoming && callInfos.Count > 0)
         {
-            ShowFrmDialer((PhoneNumberLoadArgs)null, true);
+            ShowFrmDialer(null, true);
         }
     }
 

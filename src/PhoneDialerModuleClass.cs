@@ -78,7 +78,7 @@ namespace PELDEBEX.Client.Phone.Dialer
             base.AddSupportedAction(SupportedActionConstant.ShowFrmExtensions, new ActionModuleHandler(ShowFrmExtensions), true);
         }
 
-        private EventArgs StopSoftPhone(string e, object? m, EventArgs o)
+        private EventArgs StopSoftPhone(string key, object? sender, EventArgs e)
         {
             // Blocks the calling thread until the phone has stopped; a failure in Stop comes out
             // wrapped in an AggregateException.
@@ -86,7 +86,7 @@ namespace PELDEBEX.Client.Phone.Dialer
             return null!;
         }
 
-        private EventArgs RestartSoftPhone(string e, object? m, EventArgs o)
+        private EventArgs RestartSoftPhone(string key, object? sender, EventArgs e)
         {
             // Stop must finish before Open so that two phone instances are never running at once.
             _softPhoneService.Stop().Wait();
@@ -97,7 +97,7 @@ namespace PELDEBEX.Client.Phone.Dialer
             return null!;
         }
 
-        private EventArgs LoadSoftPhone(string e, Object? m, EventArgs o)
+        private EventArgs LoadSoftPhone(string key, object? sender, EventArgs e)
         {
             // Blocks until the phone is open, then hands it to the status service.
             var softPhone = _softPhoneService.Open().Result;
@@ -113,16 +113,16 @@ namespace PELDEBEX.Client.Phone.Dialer
             Global.Global.IfLineConnected = e.IfConnected;
             Global.Global.LineAccount = e.Account;
 
-            base.RaiseSupportedEvent(ReturnedEventConstant.LineStatusChanged, this, (EventArgs)e);
+            base.RaiseSupportedEvent(ReturnedEventConstant.LineStatusChanged, this, e);
         }
 
-        private EventArgs ShowFrmDialer(string e, Object? m, EventArgs o)
+        private EventArgs ShowFrmDialer(string key, object? sender, EventArgs e)
         {
             try
             {
                 // The cast throws if the caller passes anything other than DialerLoadArgs; the
                 // catch below reports it to the user instead of letting it escape.
-                var frmDialerLoadArgs = (DialerLoadArgs)o;
+                var frmDialerLoadArgs = (DialerLoadArgs)e;
                 _dialerService.ShowFrmDialer(frmDialerLoadArgs);
             }
             catch (Exception ex)
@@ -136,13 +136,13 @@ namespace PELDEBEX.Client.Phone.Dialer
         /// <summary>
         /// 由變更號碼開啟撥號器
         /// </summary>
-        private EventArgs ShowFrmDialerOther(string e, Object? m, EventArgs o)
+        private EventArgs ShowFrmDialerOther(string key, object? sender, EventArgs e)
         {
             try
             {
                 // Expects PhoneNumberLoadArgs; the true flag marks the dialer as opened from a
                 // changed number.
-                var frmDialerLoadArgs = (PhoneNumberLoadArgs)o;
+                var frmDialerLoadArgs = (PhoneNumberLoadArgs)e;
                 _dialerService.ShowFrmDialer(frmDialerLoadArgs,true);
             }
             catch (Exception ex)
@@ -156,7 +156,7 @@ namespace PELDEBEX.Client.Phone.Dialer
         /// <summary>
         /// 開啟視訊分機設定
         /// </summary>
-        private EventArgs ShowFrmExtensions(string e, Object? m, EventArgs o)
+        private EventArgs ShowFrmExtensions(string key, object? sender, EventArgs e)
         {
             try
             {

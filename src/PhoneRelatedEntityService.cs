@@ -57,28 +57,28 @@ namespace PELDEBEX.Client.Phone.Dialer
                     var result = new EntityInfo();
                     // A contact wins over other matches, so a number shared by a contact and a
                     // company shows the contact with that company attached.
-                    var c = callers.FirstOrDefault(e => e.EntityType == EntityType.Contact);
-                    if (c != null)
+                    var contact = callers.FirstOrDefault(e => e.EntityType == EntityType.Contact);
+                    if (contact != null)
                     {
-                        result.Entity = c;
-                        result.Name = result.EntityName = CommonDB.GetEntityName(c);
+                        result.Entity = contact;
+                        result.Name = result.EntityName = CommonDB.GetEntityName(contact);
 
-                        var cmp = callers.FirstOrDefault(e => e.EntityType == EntityType.Company);
-                        if (cmp != null)
+                        var company = callers.FirstOrDefault(e => e.EntityType == EntityType.Company);
+                        if (company != null)
                         {
-                            result.Company = cmp;
-                            result.CompanyName = CommonDB.GetEntityName(cmp);
+                            result.Company = company;
+                            result.CompanyName = CommonDB.GetEntityName(company);
                         }
                         else
                         {
                             // When the number matched no company, the contact's first related
                             // company is used instead; this costs one more server lookup.
-                            cmp = EntityRelationDB.ListAllEntities(c.EntityType, c.Id, EntityRelationType.Contact_Company).
+                            company = EntityRelationDB.ListAllEntities(contact.EntityType, contact.Id, EntityRelationType.Contact_Company).
                                 FirstOrDefault(e => e.EntityType == EntityType.Company);
-                            if (cmp != null)
+                            if (company != null)
                             {
-                                result.Company = cmp;
-                                result.CompanyName = CommonDB.GetEntityName(cmp);
+                                result.Company = company;
+                                result.CompanyName = CommonDB.GetEntityName(company);
                             }
                         }
                     }

@@ -22,11 +22,11 @@ namespace PELDEBEX.Client.Phone.Dialer
             string hostURL = await _socketAddressService.GetSocketAddress();
             // Declared outside the try so the catch can close a socket that was created before the
             // failure.
-            Quobject.SocketIoClientDotNet.Client.Socket socketObj = null;
+            Quobject.SocketIoClientDotNet.Client.Socket socket = null;
 
             // Starts unset; only the connect status sets it, and the wait below blocks until then.
             EventWaitHandle waitHandle = new ManualResetEvent(false);
-            Action<SocketStatus> socketStatus = (status) =>
+            Action<SocketStatus> connectWatcher = (status) =>
             {
                 if (status == SocketStatus.Connect)
                 {
@@ -40,15 +40,15 @@ namespace PELDEBEX.Client.Phone.Dialer
             {
                 logger.LogInformation("ServerIp == ");
 
-                socketObj = Quobject.SocketIoClientDotNet.Client.IO.Socket(hostURL);
+                socket = Quobject.SocketIoClientDotNet.Client.IO.Socket(hostURL);
 
-                var socketWrapper = new SocketWrapper() { Socket = socketObj };
+                var socketWrapper = new SocketWrapper() { Socket = socket };
                 // Subscribed before the socket events are wired, so an early connect still
                 // releases the wait.
-                socketWrapper.SocketStatusEvent += socketStatus;
+                socketWrapper.SocketStatusEvent += connectWatcher;
 
-                socketObj.On(Socket.EVENT_CONNECT, () => { socketWrapper.TriggerSocketStatusEvent(SocketStatus.Connect); });
-                socketObj.On(Socket.EVENT_DISCONNECT, () => { socketWrapper.TriggerSocketStatusEvent(SocketStatus.Close); });
+                socket.On(Socket.EVENT_CONNECT, () => { socketWrapper.TriggerSocketStatusEvent(SocketStatus.Connect); });
+                socket.On(Socket.EVENT_DISCONNECT, () => { socketWrapper.TriggerSocketStatusEvent(SocketStatus.Close); });
 
                 // Waits up to 30 seconds; if it runs out, a TimeoutException is thrown and the
                 // socket is closed in the catch.
@@ -56,7 +56,7 @@ namespace PELDEBEX.Client.Phone.Dialer
                 {
                     // The one-time connect watcher is removed so later reconnects do not touch the
                     // finished wait handle.
-                    socketWrapper.SocketStatusEvent -= socketStatus;
+                    socketWrapper.SocketStatusEvent -= connectWatcher;
                     return socketWrapper;
                 }
 
@@ -68,7 +68,7 @@ namespace PELDEBEX.Client.Phone.Dialer
                 {
                     // A failure while closing is swallowed so that the original exception is the
                     // one rethrown.
-                    socketObj?.Close();
+                    socket?.Close();
                 }
                 catch (Exception)
                 {

@@ -31,11 +31,11 @@ namespace PELDEBEX.Client.Phone.Dialer
             CallingInfosChangedEvent?.Invoke(m_CallInfos);
         }
 
-        private void OnNewSoftPhoneCreatedEvent(ISoftPhoneWrapper obj)
+        private void OnNewSoftPhoneCreatedEvent(ISoftPhoneWrapper softPhoneWrapper)
         {
             // Each newly created softphone is subscribed, so the list can be fed by several
             // phones.
-            obj.SoftPhone.OnCalled += OnCalled;
+            softPhoneWrapper.SoftPhone.OnCalled += OnCalled;
         }
 
         private void OnCalled(object sender, CalledEventArgs e)

@@ -28,14 +28,14 @@ namespace PELDEBEX.Client.Phone.Dialer
 
         public event Action<SoftPhoneExtensionStatusInfo> SoftPhoneExtensionStatusChangedEvent;
 
-        private void OnNewSoftPhoneCreatedEvent(ISoftPhoneWrapper e)
+        private void OnNewSoftPhoneCreatedEvent(ISoftPhoneWrapper softPhoneWrapper)
         {
-            m_SoftPhone = e;
+            m_SoftPhone = softPhoneWrapper;
             // Subscribing before requesting the extension list makes sure the initial status
             // replies are not missed.
             m_SoftPhone.SoftPhone.SoftPhoneExtensionStatusChangedEvent += OnSoftPhoneExtensionStatusChangedEvent;
             // Blocks the thread raising the creation event until the request has been sent.
-            e.SoftPhone.SendExtensionMessage().Wait();
+            softPhoneWrapper.SoftPhone.SendExtensionMessage().Wait();
         }
 
         private void OnSoftPhoneExtensionStatusChangedEvent(SoftPhoneExtensionStatusInfo e)

@@ -131,8 +131,8 @@ namespace PELDEBEX.Client.Phone.Dialer
                 });
                 // Reports the state the socket is in after the handlers are attached, since a
                 // Connect status raised before the subscription above would not reach the phone.
-                var args = softPhone.SocketWrapper.Socket.Io().ReadyState == Manager.ReadyStateEnum.OPEN ? SoftPhoneConnectionStatus.Connect : SoftPhoneConnectionStatus.Close;
-                softPhone.TriggerSoftPhoneConnectionStatusChanged(args);
+                var connectionStatus = softPhone.SocketWrapper.Socket.Io().ReadyState == Manager.ReadyStateEnum.OPEN ? SoftPhoneConnectionStatus.Connect : SoftPhoneConnectionStatus.Close;
+                softPhone.TriggerSoftPhoneConnectionStatusChanged(connectionStatus);
                 return softPhone;
             }
             catch (Exception ex)

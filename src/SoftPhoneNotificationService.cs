@@ -30,9 +30,9 @@ namespace PELDEBEX.Client.Phone.Dialer
             softPhoneStatusService.NewSoftPhoneCreatedEvent += OnNewSoftPhoneCreatedEvent;
         }
 
-        private void OnNewSoftPhoneCreatedEvent(ISoftPhoneWrapper obj)
+        private void OnNewSoftPhoneCreatedEvent(ISoftPhoneWrapper softPhoneWrapper)
         {
-            obj.SoftPhone.OnCalled += OnCalled;
+            softPhoneWrapper.SoftPhone.OnCalled += OnCalled;
         }
 
         /// <summary>
