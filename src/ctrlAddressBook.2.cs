@@ -28,7 +28,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 		private DevExpress.XtraEditors.PanelControl m_pnlMain;
 		private System.Windows.Forms.LinkLabel m_lnkEntity;
 		private System.Windows.Forms.PictureBox m_picNumbers;
-		private System.Windows.Forms.Label m_txtEntity;
+		private System.Windows.Forms.Label m_lblEntity;
 		private System.Windows.Forms.Label m_lblChooseNumber;
 		private DevExpress.XtraEditors.ListBoxControl m_lstPhoneNumbers;
 		private System.Windows.Forms.PictureBox m_picEntity;
@@ -52,7 +52,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 
 		private void initControls()
 		{
-			m_txtEntity.Visible			= true;
+			m_lblEntity.Visible			= true;
 			m_lnkEntity.Visible			= false;
 			changeUILanguage();
 		}
@@ -82,15 +82,15 @@ namespace PELDEBEX.Client.Phone.Dialer
 				m_picEntity.Image = Entity.GetCurrentEntityImage(args.Entity.EntityType);
 				m_lnkEntity.Text = args.Entity.ToString();
 				m_lnkEntity.Tag = args.Entity;
-				m_txtEntity.Visible = false;
+				m_lblEntity.Visible = false;
 				m_lnkEntity.Visible = true;
 			}
 			else
 			{
 				// With no contact, only the plain label is shown, so there is no link to follow
 				// and no numbers are read from the server.
-				m_txtEntity.Text = string.Format("[{0}]", LanguageService.GetString("Common.Entity.Unknown"));
-				m_txtEntity.Visible = true;
+				m_lblEntity.Text = string.Format("[{0}]", LanguageService.GetString("Common.Entity.Unknown"));
+				m_lblEntity.Visible = true;
 				m_lnkEntity.Visible = false;
 			}
 
@@ -169,8 +169,8 @@ namespace PELDEBEX.Client.Phone.Dialer
 		{
 			get
 			{
-				NumberHelper h = (NumberHelper) m_lstPhoneNumbers.SelectedItem;
-				return h == null ? null : h.PhoneNumber;
+				NumberHelper numHelper = (NumberHelper) m_lstPhoneNumbers.SelectedItem;
+				return numHelper == null ? null : numHelper.PhoneNumber;
 			}
 		}
 		#endregion
@@ -201,7 +201,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 			this.m_pnlMain = new DevExpress.XtraEditors.PanelControl();
 			this.m_lnkEntity = new System.Windows.Forms.LinkLabel();
 			this.m_picNumbers = new System.Windows.Forms.PictureBox();
-			this.m_txtEntity = new System.Windows.Forms.Label();
+			this.m_lblEntity = new System.Windows.Forms.Label();
 			this.m_lblChooseNumber = new System.Windows.Forms.Label();
 			this.m_lstPhoneNumbers = new DevExpress.XtraEditors.ListBoxControl();
 			this.m_picEntity = new System.Windows.Forms.PictureBox();
@@ -215,7 +215,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 			// 
 			this.m_pnlMain.Controls.Add(this.m_lnkEntity);
 			this.m_pnlMain.Controls.Add(this.m_picNumbers);
-			this.m_pnlMain.Controls.Add(this.m_txtEntity);
+			this.m_pnlMain.Controls.Add(this.m_lblEntity);
 			this.m_pnlMain.Controls.Add(this.m_lblChooseNumber);
 			this.m_pnlMain.Controls.Add(this.m_lstPhoneNumbers);
 			this.m_pnlMain.Controls.Add(this.m_picEntity);
@@ -245,13 +245,13 @@ namespace PELDEBEX.Client.Phone.Dialer
 			this.m_picNumbers.TabIndex = 38;
 			this.m_picNumbers.TabStop = false;
 			// 
-			// m_txtEntity
+			// m_lblEntity
 			// 
-			this.m_txtEntity.Location = new System.Drawing.Point(36, 20);
-			this.m_txtEntity.Name = "m_txtEntity";
-			this.m_txtEntity.Size = new System.Drawing.Size(164, 16);
-			this.m_txtEntity.TabIndex = 40;
-			this.m_txtEntity.Text = "[unknown]";
+			this.m_lblEntity.Location = new System.Drawing.Point(36, 20);
+			this.m_lblEntity.Name = "m_lblEntity";
+			this.m_lblEntity.Size = new System.Drawing.Size(164, 16);
+			this.m_lblEntity.TabIndex = 40;
+			this.m_lblEntity.Text = "[unknown]";
 			// 
 			// m_lblChooseNumber
 			// 

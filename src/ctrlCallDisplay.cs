@@ -81,8 +81,8 @@ namespace PELDEBEX.Client.Phone.Dialer
             // The duration label is hidden whenever there was no previous call or the call id
             // differs from the one shown. For the same call id it keeps its current visibility, so
             // a running timer display survives repeated state updates.
-            bool ifNewCall = m_callInfo != null && m_callInfo.CallId == callInfo.CallId;
-            if (!ifNewCall) m_lblCallDuration.Visible = false;
+            bool ifSameCall = m_callInfo != null && m_callInfo.CallId == callInfo.CallId;
+            if (!ifSameCall) m_lblCallDuration.Visible = false;
             m_callInfo = callInfo;
 
             if (callInfo.IfIncoming)
@@ -516,11 +516,10 @@ namespace PELDEBEX.Client.Phone.Dialer
                 return;
 
             IEntityItem entityItem = Access.Cache.Shared.CommonDB.GetEntityItem(entity);
-            EntityType entityType = type; IEntityItem[] entityItems = new IEntityItem[] { entityItem };
-            SelectItemsArgs _SelectItemsArgs = new SelectItemsArgs(entityType, entityItems);
+            SelectItemsArgs args = new SelectItemsArgs(type, new IEntityItem[] { entityItem });
             // The selection is routed by string keys to the business panel module, which opens the
             // record there.
-            Framework.Actions.PerformAction("Main.BusinessPanel.Modules.ctrlBusinessPanel", "Main.BusinessPanel.SupportedKeys.SelectItems", this, _SelectItemsArgs);
+            Framework.Actions.PerformAction("Main.BusinessPanel.Modules.ctrlBusinessPanel", "Main.BusinessPanel.SupportedKeys.SelectItems", this, args);
         }
 
         #endregion

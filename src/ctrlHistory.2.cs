@@ -93,14 +93,14 @@ namespace PELDEBEX.Client.Phone.Dialer
 			// call lands at Y = 0 + 40*2 = 80.
 			pnlCall.Location	= new Point(m_pnlCaller.Location.X, m_pnlCaller.Location.Y+m_pnlCaller.Height*m_calls.Count);
 
-			ctrlCallSimple c = new ctrlCallSimple();
-			c.updateCall(call);
+			ctrlCallSimple callControl = new ctrlCallSimple();
+			callControl.updateCall(call);
 
-			c.Dock				= System.Windows.Forms.DockStyle.Fill;
-			pnlCall.Controls.Add(c);
+			callControl.Dock				= System.Windows.Forms.DockStyle.Fill;
+			pnlCall.Controls.Add(callControl);
 
 			m_pnlDisplay.Controls.Add(pnlCall);
-			c.OnFocused += new EventHandler(Panel_Focused);
+			callControl.OnFocused += new EventHandler(Panel_Focused);
 			m_calls.Add(call);
 		}
 
@@ -121,14 +121,14 @@ namespace PELDEBEX.Client.Phone.Dialer
 			pnlCall.Size		= m_pnlCaller.Size;
 			pnlCall.Location	= new Point(m_pnlCaller.Location.X, m_pnlCaller.Location.Y);
 
-			ctrlCallSimple c = new ctrlCallSimple();
-			c.updateCall(call);
+			ctrlCallSimple callControl = new ctrlCallSimple();
+			callControl.updateCall(call);
 
-			c.Dock				= System.Windows.Forms.DockStyle.Fill;
-			pnlCall.Controls.Add(c);
+			callControl.Dock				= System.Windows.Forms.DockStyle.Fill;
+			pnlCall.Controls.Add(callControl);
 
 			m_pnlDisplay.Controls.Add(pnlCall);
-			c.OnFocused += new EventHandler(Panel_Focused);
+			callControl.OnFocused += new EventHandler(Panel_Focused);
 			// m_calls gains the call at its end even though its row is drawn on top, so list order
 			// and screen order differ; only m_calls.Count is read from it here.
 			m_calls.Add(call);
@@ -243,8 +243,8 @@ namespace PELDEBEX.Client.Phone.Dialer
 		
 		private void Panel_Focused(object sender, EventArgs e)
 		{
-			ctrlCallSimple c = (ctrlCallSimple)sender;
-			DevExpress.XtraEditors.PanelControl pnl = (DevExpress.XtraEditors.PanelControl)c.Parent;
+			ctrlCallSimple callControl = (ctrlCallSimple)sender;
+			DevExpress.XtraEditors.PanelControl pnl = (DevExpress.XtraEditors.PanelControl)callControl.Parent;
 			// Focusing the row that is already highlighted raises no second PhoneNumberSelected.
 			if (pnl == m_lastFocusedPanel)
 				return;

@@ -217,15 +217,15 @@ namespace PELDEBEX.Client.Phone.Dialer
 		/// </summary>
 		private void joinConference()
 		{
-			var callids = new ArrayList();
+			var movedItems = new ArrayList();
 			foreach (int index in m_lstAvailableCalls.SelectedIndices)
 			{
 				CallHelper helper = (CallHelper) m_lstAvailableCalls.Items[index];
 				addCall(m_lstConferenceCalls, helper.CallInfo);
-				callids.Add(helper);
+				movedItems.Add(helper);
 			}
 
-			foreach (CallHelper helper in callids)
+			foreach (CallHelper helper in movedItems)
 			{
 				m_lstAvailableCalls.Items.Remove(helper);
 			}
@@ -239,15 +239,15 @@ namespace PELDEBEX.Client.Phone.Dialer
 		/// </summary>
 		private void leaveConference()
 		{
-			var callids = new ArrayList();
+			var movedItems = new ArrayList();
 			foreach (int index in m_lstConferenceCalls.SelectedIndices)
 			{
 				CallHelper helper = (CallHelper) m_lstConferenceCalls.Items[index];
 				addCall(m_lstAvailableCalls, helper.CallInfo);
-				callids.Add(helper);
+				movedItems.Add(helper);
 			}
 
-			foreach (CallHelper helper in callids)
+			foreach (CallHelper helper in movedItems)
 			{
 				m_lstConferenceCalls.Items.Remove(helper);
 			}

@@ -109,7 +109,7 @@ namespace PELDEBEX.Client.Phone.Dialer
 		// timers
 		private System.Timers.Timer m_timerVolume;
 		private System.Timers.Timer m_timerClose;
-		private System.Timers.Timer sendDTMFTimer;
+		private System.Timers.Timer m_timerSendDtmf;
 
 		private AutoCloseDlg m_autoClose;
 
@@ -630,8 +630,8 @@ namespace PELDEBEX.Client.Phone.Dialer
 
 				m_timerVolume.Dispose();
 				m_timerClose.Dispose();
-				if(sendDTMFTimer != null)
-					sendDTMFTimer.Dispose();
+				if(m_timerSendDtmf != null)
+					m_timerSendDtmf.Dispose();
 
 				if (components != null)
 				{
@@ -1625,8 +1625,8 @@ namespace PELDEBEX.Client.Phone.Dialer
 			m_cmdRecord.ImageIndex = m_cmdRecord.ImageIndex == 4 ? 5 : 4;
 
 			// Reset timer
-			if(sendDTMFTimer != null)
-				sendDTMFTimer.Stop();
+			if(m_timerSendDtmf != null)
+				m_timerSendDtmf.Stop();
 
 			// send the first key
 			m_device.DialExtension(SelectedCall.CallInfo.AddressId, SelectedCall.CallInfo.CallId, recordingKey[0].ToString());
@@ -1638,35 +1638,35 @@ namespace PELDEBEX.Client.Phone.Dialer
 			if (recordingKey.Length > 1)
 			{
 				// timer for sending second key
-				sendDTMFTimer = new System.Timers.Timer(500.0);
-				sendDTMFTimer.SynchronizingObject = this;
-				sendDTMFTimer.Elapsed += new System.Timers.ElapsedEventHandler(m_sendDTMF_Elapsed);
+				m_timerSendDtmf = new System.Timers.Timer(500.0);
+				m_timerSendDtmf.SynchronizingObject = this;
+				m_timerSendDtmf.Elapsed += new System.Timers.ElapsedEventHandler(m_timerSendDtmf_Elapsed);
 			}
 
 			// Restart timer
-			if(sendDTMFTimer != null)
-				sendDTMFTimer.Start();
+			if(m_timerSendDtmf != null)
+				m_timerSendDtmf.Start();
 		}
 
 		private System.Action m_sendSecondDtmfKey;
 		private void SendSecondDtmfKey()
 		{
 			// check call record configuration
-             char[] recordingKeyAry = ServerProvider.Server.PhoneDB.GetRecordingKey();
+             char[] recordingKey = ServerProvider.Server.PhoneDB.GetRecordingKey();
              // The key is fetched again because it may have changed during the 500 ms delay. This
              // method reads index 1, so it assumes the key has at least two digits, which is the
              // only case where the timer is created.
-             if (recordingKeyAry == null || recordingKeyAry.Length == 0) return;
+             if (recordingKey == null || recordingKey.Length == 0) return;
 
 			// send the second key
              if (SelectedCall != null && SelectedCall.CallInfo != null)
-				m_device.DialExtension(SelectedCall.CallInfo.AddressId, SelectedCall.CallInfo.CallId, recordingKeyAry[1].ToString(CultureInfo.InvariantCulture));
+				m_device.DialExtension(SelectedCall.CallInfo.AddressId, SelectedCall.CallInfo.CallId, recordingKey[1].ToString(CultureInfo.InvariantCulture));
 		}
 
-		private void m_sendDTMF_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+		private void m_timerSendDtmf_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
 		{
 			// Stop timer
-			sendDTMFTimer.Stop();
+			m_timerSendDtmf.Stop();
 
 			// send seconde key,
 			if(m_sendSecondDtmfKey == null) m_sendSecondDtmfKey = new System.Action(SendSecondDtmfKey);

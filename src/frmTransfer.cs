@@ -255,8 +255,8 @@ namespace PELDEBEX.Client.Phone.Dialer
 			{
 				if (frmBook.ShowDialog(this) == DialogResult.OK)
 				{
-					DialerLoadArgs e1 = new DialerLoadArgs(frmBook.SelectedEntity, frmBook.PhoneNumberSelected);
-					m_txtDialNumber.Text = PhoneNumber.FormatPhoneNumber(e1.SelectedNumber);
+					DialerLoadArgs args = new DialerLoadArgs(frmBook.SelectedEntity, frmBook.PhoneNumberSelected);
+					m_txtDialNumber.Text = PhoneNumber.FormatPhoneNumber(args.SelectedNumber);
 				}
 			}
 			finally
