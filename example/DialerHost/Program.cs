@@ -25,9 +25,9 @@ namespace DialerHost
         [STAThread]
         public static void Main(string[] args)
         {
-            var data = Environment.GetEnvironmentVariable("DIALER_HOST_JSON")
+            var hostJsonPath = Environment.GetEnvironmentVariable("DIALER_HOST_JSON")
                        ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "host.json");
-            HostData.Load(data);
+            HostData.Load(hostJsonPath);
             var mainForm = new Form { Text = "Dialer host", Width = 480, Height = 320 };
             var module = Start(mainForm);
             mainForm.Shown += (s, e) =>

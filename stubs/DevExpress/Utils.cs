@@ -53,11 +53,11 @@ namespace DevExpress.Utils
         internal void OnChanged() => changed?.Invoke(this);
 
         /// <summary>Puts the set font and colours on a control.</summary>
-        internal void ApplyTo(Control control, bool backColor)
+        internal void ApplyTo(Control control, bool applyBackColor)
         {
             if (Font != null) control.Font = Font;
             if (!ForeColor.IsEmpty) control.ForeColor = ForeColor;
-            if (backColor && !BackColor.IsEmpty) control.BackColor = BackColor;
+            if (applyBackColor && !BackColor.IsEmpty) control.BackColor = BackColor;
         }
     }
 

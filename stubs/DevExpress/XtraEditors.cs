@@ -44,11 +44,11 @@ namespace DevExpress.XtraEditors.Repository
         public AppearanceObject AppearanceFocused { get; }
         public bool AutoHeight { get => autoHeight; set { autoHeight = value; if (owner != null) owner.AutoSize = value; } }
 
-        private void Apply(AppearanceObject a)
+        private void Apply(AppearanceObject appearance)
         {
             if (owner == null) return;
-            a.ApplyTo(owner, false);
-            owner.TextAlign = a.TextOptions.HAlignment == HorzAlignment.Center ? HorizontalAlignment.Center : HorizontalAlignment.Left;
+            appearance.ApplyTo(owner, false);
+            owner.TextAlign = appearance.TextOptions.HAlignment == HorzAlignment.Center ? HorizontalAlignment.Center : HorizontalAlignment.Left;
         }
     }
 

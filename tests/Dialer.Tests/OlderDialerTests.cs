@@ -44,11 +44,11 @@ namespace Dialer.Tests
             host.Dispose();
         }
 
-        private static T F<T>(object o, string name) => (T)o.GetType().GetField(name, Any).GetValue(o);
-        private void Click(object form, string button) => host.Ui(() => F<Button>(form, button).PerformClick());
-        private bool On(string control) => host.Ui(() => F<Control>(dialer, control).Enabled);
-        private string Text(object form, string control) => host.Ui(() => F<Control>(form, control).Text);
-        private void Type(object form, string text) => host.Ui(() => { F<Control>(form, "m_txtDialNumber").Text = text; });
+        private static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, Any).GetValue(o);
+        private void Click(object form, string button) => host.Ui(() => Field<Button>(form, button).PerformClick());
+        private bool IsEnabled(string control) => host.Ui(() => Field<Control>(dialer, control).Enabled);
+        private string Text(object form, string control) => host.Ui(() => Field<Control>(form, control).Text);
+        private void Type(object form, string text) => host.Ui(() => { Field<Control>(form, "m_txtDialNumber").Text = text; });
         private T Find<T>(Control root) where T : Control => host.Ui(() => All(root).OfType<T>().First());
         private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
         private static void Wait(Func<bool> condition) => Assert.True(TestHost.WaitFor(condition, 6000));
@@ -57,7 +57,7 @@ namespace Dialer.Tests
 
         /// <summary>Opens a modal dialog (or message box) from the UI thread; gives it once shown.</summary>
         private Form Modal(Action open, Func<Form, bool> which) => host.Modal(open, which, 6000);
-        private T Modal<T>(object owner, string button) where T : Form => (T)Modal(() => F<Button>(owner, button).PerformClick(), f => f is T);
+        private T Modal<T>(object owner, string button) where T : Form => (T)Modal(() => Field<Button>(owner, button).PerformClick(), f => f is T);
         private void DismissMessageBox(Action open) { var box = Modal(open, f => f.GetType().Name.Contains("MessageBox")); host.Ui(box.Close); }
 
         /// <summary>Dials the number from the box on a free line and waits until the call is Connected.</summary>
@@ -66,7 +66,7 @@ namespace Dialer.Tests
             Type(dialer, number);
             Click(dialer, "m_cmdDial");
             var call = device.FindCalls().Last();
-            Wait(() => call.CallState == CallState.Connected && On("m_cmdHold"));
+            Wait(() => call.CallState == CallState.Connected && IsEnabled("m_cmdHold"));
             return call;
         }
 
@@ -84,7 +84,7 @@ namespace Dialer.Tests
         {
             var pad = Find<ctrlNumPad>(dialer);
             var keys = new List<char>();
-            host.Ui(() => F<Control>(dialer, "m_txtDialNumber").KeyPress += (s, e) => keys.Add(e.KeyChar));
+            host.Ui(() => Field<Control>(dialer, "m_txtDialNumber").KeyPress += (s, e) => keys.Add(e.KeyChar));
             Click(pad, "m_cmdNum7");
             Assert.Equal(("7", "7"), (Text(dialer, "m_txtDialNumber"), string.Concat(keys)));   // no call: the keypad types
             var call = Connected();
@@ -104,8 +104,8 @@ namespace Dialer.Tests
             Assert.Equal(("&Answer", "5550100"), (Text(dialer, "m_cmdDial"), Text(dialer, "m_txtDialNumber")));
             Click(dialer, "m_cmdDial");
             Assert.Equal(CallState.Connected, call.CallState);
-            Wait(() => On("m_cmdHold"));
-            Assert.Same(call, F<ICallHistory>(dialer, "m_callHistory").ReceivedCalls.Single());
+            Wait(() => IsEnabled("m_cmdHold"));
+            Assert.Same(call, Field<ICallHistory>(dialer, "m_callHistory").ReceivedCalls.Single());
         }
 
         [Theory]
@@ -208,12 +208,12 @@ namespace Dialer.Tests
             var second = Connected();
             var first = device.FindCalls().First(c => c != second);
             var conference = Modal<frmConference>(dialer, "m_cmdConference");
-            host.Ui(() => { var l = F<ListBox>(conference, "m_lstAvailableCalls"); l.SetSelected(0, true); l.SetSelected(1, true); });
+            host.Ui(() => { var l = Field<ListBox>(conference, "m_lstAvailableCalls"); l.SetSelected(0, true); l.SetSelected(1, true); });
             Click(conference, "m_cmdJoinConference");
             Click(conference, "m_cmdOK");
             Assert.Equal(new[] { CallState.Conference, CallState.Conference }, new[] { first.CallState, second.CallState });
             conference = Modal<frmConference>(dialer, "m_cmdConference");
-            host.Ui(() => F<ListBox>(conference, "m_lstConferenceCalls").SelectedIndex = 1);
+            host.Ui(() => Field<ListBox>(conference, "m_lstConferenceCalls").SelectedIndex = 1);
             Click(conference, "m_cmdLeaveConference");
             Click(conference, "m_cmdOK");
             Assert.Equal(new[] { CallState.Conference, CallState.Connected }, new[] { first.CallState, second.CallState });
@@ -229,13 +229,13 @@ namespace Dialer.Tests
             var watch = Stopwatch.StartNew();
             Click(dialer, "m_cmdRecord");
             Assert.Equal(new[] { "*" }, Sent(call));
-            Assert.False(On("m_cmdRecord"));
+            Assert.False(IsEnabled("m_cmdRecord"));
             Wait(() => Sent(call).Count == 2);
             Assert.InRange(watch.ElapsedMilliseconds, 450, 3000);
             Assert.Equal(new[] { "*", "9" }, Sent(call));
-            Wait(() => On("m_cmdRecord"));
+            Wait(() => IsEnabled("m_cmdRecord"));
             HostData.Current.RecordingKey = "";
-            DismissMessageBox(() => F<Button>(dialer, "m_cmdRecord").PerformClick());
+            DismissMessageBox(() => Field<Button>(dialer, "m_cmdRecord").PerformClick());
             Assert.Equal(2, Sent(call).Count);
         }
 
@@ -245,7 +245,7 @@ namespace Dialer.Tests
         public void MuteStopsItsMeterAndTheDeviceSide(string mute, string meter, string other)
         {
             Connected();
-            int Level(string m) => host.Ui(() => (int)F<Control>(dialer, m).GetType().GetProperty("Level").GetValue(F<Control>(dialer, m)));
+            int Level(string m) => host.Ui(() => (int)Field<Control>(dialer, m).GetType().GetProperty("Level").GetValue(Field<Control>(dialer, m)));
             Wait(() => Level(meter) > 0 && Level(other) > 0);
             Click(dialer, mute);
             Assert.True(mute.Contains("Speaker") ? device.ReceiveMuted : device.SendMuted);
@@ -262,17 +262,17 @@ namespace Dialer.Tests
         public void TimersLeaveTheControlsToTheUiThread()
         {
             Connected();
-            var meter = host.Ui(() => F<Control>(dialer, "m_ctrlSpeakerMeter"));
+            var meter = host.Ui(() => Field<Control>(dialer, "m_ctrlSpeakerMeter"));
             var level = meter.GetType().GetProperty("Level");
             var seen = host.Ui(() =>
             {
                 level.SetValue(meter, 0);
-                F<Button>(dialer, "m_cmdRecord").PerformClick();
+                Field<Button>(dialer, "m_cmdRecord").PerformClick();
                 Thread.Sleep(800);
-                return ((int)level.GetValue(meter), F<Control>(dialer, "m_cmdRecord").Enabled);
+                return ((int)level.GetValue(meter), Field<Control>(dialer, "m_cmdRecord").Enabled);
             });
             Assert.Equal((0, false), seen);
-            Wait(() => On("m_cmdRecord"));
+            Wait(() => IsEnabled("m_cmdRecord"));
         }
 
         [Fact]
@@ -282,8 +282,8 @@ namespace Dialer.Tests
             var display = Find<ctrlCallDisplay>(dialer);
             Click(dialer, "m_cmdClose");
             Assert.True(Closed);
-            Assert.False(F<System.Timers.Timer>(dialer, "m_timerVolume").Enabled);
-            Assert.False(F<System.Timers.Timer>(display, "m_timerDuration").Enabled);
+            Assert.False(Field<System.Timers.Timer>(dialer, "m_timerVolume").Enabled);
+            Assert.False(Field<System.Timers.Timer>(display, "m_timerDuration").Enabled);
         }
 
         [Fact]
@@ -291,12 +291,12 @@ namespace Dialer.Tests
         {
             Connected("5550200");
             Click(dialer, "m_cmdHangUp");
-            Assert.True(On("m_cmdRedial"));
+            Assert.True(IsEnabled("m_cmdRedial"));
             Click(dialer, "m_cmdRedial");
             Assert.Equal("5550200", Text(dialer, "m_txtDialNumber"));
             Click(dialer, "m_cmdClear");
             Assert.Equal("", Text(dialer, "m_txtDialNumber"));
-            Assert.False(On("m_cmdClear"));
+            Assert.False(IsEnabled("m_cmdClear"));
         }
 
         [Fact]
@@ -311,17 +311,17 @@ namespace Dialer.Tests
             foreach (var (button, title) in new[] { ("m_cmdDialed", "Dialed calls (1)"), ("m_cmdReceived", "Received calls (1)"), ("m_cmdMissed", "Missed calls (1)") })
             {
                 Click(dialer, button);
-                Assert.False(On(button));
-                var panel = host.Ui(() => F<Control>(dialer, button.Replace("m_cmd", "m_pnl")));
-                Assert.Equal(title, host.Ui(() => F<Control>(Find<ctrlHistory>(panel), "m_lblTitle").Text));
+                Assert.False(IsEnabled(button));
+                var panel = host.Ui(() => Field<Control>(dialer, button.Replace("m_cmd", "m_pnl")));
+                Assert.Equal(title, host.Ui(() => Field<Control>(Find<ctrlHistory>(panel), "m_lblTitle").Text));
             }
-            var missed = Find<ctrlCallSimple>(host.Ui(() => F<Control>(dialer, "m_pnlMissed")));
-            host.Ui(() => F<Delegate>(missed, "OnFocused").DynamicInvoke(missed, EventArgs.Empty));
+            var missed = Find<ctrlCallSimple>(host.Ui(() => Field<Control>(dialer, "m_pnlMissed")));
+            host.Ui(() => Field<Delegate>(missed, "OnFocused").DynamicInvoke(missed, EventArgs.Empty));
             Assert.Equal("5550100", Text(dialer, "m_txtDialNumber"));
             Click(dialer, "m_cmdNumPad");
-            Assert.NotNull(Find<ctrlNumPad>(host.Ui(() => F<Control>(dialer, "m_pnlNumPad"))));
+            Assert.NotNull(Find<ctrlNumPad>(host.Ui(() => Field<Control>(dialer, "m_pnlNumPad"))));
             Click(dialer, "m_cmdAddressBook");
-            var book = Find<ctrlAddressBook>(host.Ui(() => F<Control>(dialer, "m_pnlAddressBook")));
+            var book = Find<ctrlAddressBook>(host.Ui(() => Field<Control>(dialer, "m_pnlAddressBook")));
             var more = (frmAddressBook)Modal(() => book.GetType().GetMethod("m_lnkMore_LinkClicked", Any).Invoke(book, new object[] { null, null }), f => f is frmAddressBook);
             PickEntity(more, 9);
             Click(more, "m_cmdOK");
@@ -332,10 +332,10 @@ namespace Dialer.Tests
         public void AClosedHistoryPanelLeavesTheHistory()
         {
             Click(dialer, "m_cmdDialed");
-            var history = Find<ctrlHistory>(host.Ui(() => F<Control>(dialer, "m_pnlDialed")));
+            var history = Find<ctrlHistory>(host.Ui(() => Field<Control>(dialer, "m_pnlDialed")));
             Click(dialer, "m_cmdClose");
             device.Dial(1, DeviceState.GetCallerFromNumber(null, "5550200", false, false));   // the history lives on and records a call
-            Assert.Equal("Dialed calls (0)", host.Ui(() => F<Control>(history, "m_lblTitle").Text));
+            Assert.Equal("Dialed calls (0)", host.Ui(() => Field<Control>(history, "m_lblTitle").Text));
         }
 
         [Theory]
@@ -368,7 +368,7 @@ namespace Dialer.Tests
                 if (state == CallState.Holding) Click(dialer, "m_cmdHold");
             }
             var names = new[] { "m_cmdDial", "m_cmdHangUp", "m_cmdHold", "m_cmdTransfer", "m_cmdRecord", "m_cmdConference", "m_cmdNewCall" };
-            Assert.Equal(expected, string.Concat(names.Select(n => On(n) ? "1" : "0")));
+            Assert.Equal(expected, string.Concat(names.Select(n => IsEnabled(n) ? "1" : "0")));
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Dialer.Tests
     {
         private static Form _mainForm;
         private static readonly StringWriter Output = new StringWriter();
-        private static readonly TextWriter Console0 = Console.Out;
+        private static readonly TextWriter OriginalConsoleOut = Console.Out;
 
         public static string Root { get; } = FindRoot();
         public string Folder { get; } = Path.Combine(Path.GetTempPath(), "dialer-test-" + Guid.NewGuid().ToString("N"));
@@ -80,7 +80,7 @@ namespace Dialer.Tests
                 foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != _mainForm).ToList())
                     form.Dispose();
             });
-            Console.SetOut(Console0);
+            Console.SetOut(OriginalConsoleOut);
         }
 
         private static void StartUiThread()

@@ -17,15 +17,15 @@ namespace PELDEBEX.Client.Config
 
         public static SoftPhoneConfig InstanceOf()
         {
-            var s = HostData.Current.SoftPhone;
+            var softPhone = HostData.Current.SoftPhone;
             return new SoftPhoneConfig
             {
-                Enable = s.Enable,
-                Account = s.Account,
-                HashedPassword = s.HashedPassword,
-                ShowPhoneDialerWhenIncoming = s.ShowPhoneDialerWhenIncoming,
-                ShowTaskBarNotificationWhenIncoming = s.ShowTaskBarNotificationWhenIncoming,
-                PhoneDialerDisplayTimeInSeconds = s.PhoneDialerDisplayTimeInSeconds,
+                Enable = softPhone.Enable,
+                Account = softPhone.Account,
+                HashedPassword = softPhone.HashedPassword,
+                ShowPhoneDialerWhenIncoming = softPhone.ShowPhoneDialerWhenIncoming,
+                ShowTaskBarNotificationWhenIncoming = softPhone.ShowTaskBarNotificationWhenIncoming,
+                PhoneDialerDisplayTimeInSeconds = softPhone.PhoneDialerDisplayTimeInSeconds,
             };
         }
     }
@@ -46,16 +46,16 @@ namespace PELDEBEX.Client.Config
 
         public void LoadLayout(string key, string name, Form form)
         {
-            if (!Read().TryGetValue(key, out var b)) return;
+            if (!Read().TryGetValue(key, out var bounds)) return;
             form.StartPosition = FormStartPosition.Manual;
-            form.SetBounds(b[0], b[1], b[2], b[3]);
+            form.SetBounds(bounds[0], bounds[1], bounds[2], bounds[3]);
         }
 
         public void SaveLayout(string key, string name, Form form)
         {
-            var r = form.WindowState == FormWindowState.Normal ? form.Bounds : form.RestoreBounds;
+            var bounds = form.WindowState == FormWindowState.Normal ? form.Bounds : form.RestoreBounds;
             var all = Read();
-            all[key] = new[] { r.X, r.Y, r.Width, r.Height };
+            all[key] = new[] { bounds.X, bounds.Y, bounds.Width, bounds.Height };
             HostData.Current.WriteFile(HostData.Current.LayoutFile, all);
         }
     }

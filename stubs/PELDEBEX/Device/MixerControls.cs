@@ -99,7 +99,7 @@ namespace PELDEBEX.Library.MixerControls
                 using (var bar = new LinearGradientBrush(area, MeterEndColor, MeterStartColor, LinearGradientMode.Vertical))
                     e.Graphics.FillRectangle(bar, area.Left, area.Bottom - height, area.Width, height);
             }
-            if (MeterBorderStyle.ToString() != "NoBorder")
+            if (MeterBorderStyle != BorderStyles.NoBorder)
                 ControlPaint.DrawBorder(e.Graphics, area, SystemColors.ControlDark, ButtonBorderStyle.Solid);
             base.OnPaint(e);
         }
