@@ -69,9 +69,7 @@ public class DialerService : IDialerService
             dialerStatus.DialerWindowState = _frmDialer.WindowState;
         }
 
-        // Marshals through the main form, so this overload is safe to call from phone or
-        // background threads.
-        Global.Global.FrmMain.Invoke((Action<PhoneNumberLoadArgs, bool, DialerStatus>)LoadDialerFormAction, args, closeWhenNoPhone, dialerStatus);
+        LoadDialerFormAction(args, closeWhenNoPhone, dialerStatus);
     }
 
     public void ShowFrmExtensions()
